@@ -1,0 +1,13 @@
+namespace Alvanix.rLib
+{
+	/// <summary>
+	/// アクターインターフェイス
+	/// </summary>
+	public interface rIActor
+	{
+		/// <summary>
+		/// アップデート
+		/// </summary>
+		void Update(float delta);
+	}
+}

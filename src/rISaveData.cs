@@ -1,0 +1,20 @@
+using System;
+using Sce.PlayStation;
+using Sce.PlayStation.Core;
+using Sce.PlayStation.Core.IO;
+
+
+namespace Alvanix.rLib
+{
+	/// <summary>
+	/// セーブデータのバージョン情報を正規化するためのインターフェイス
+	/// </summary>
+	public interface rISaveData
+	{
+		/// <summary>
+		/// バージョンごとの暫定変更
+		/// </summary>
+		/// <param name="version">Version of application.</param>
+		void Normalize(string version);
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+using Sce.PlayStation.Core.Graphics;
+namespace Alvanix.rLib
+{
+	[Obsolete( "rVerticesBufferを使用してください" )]
+	public class rVertexBuffer<V> : IDisposable where V : rIVertex
+	{
+		VertexBuffer _buffer;
+
+		public rVertexBuffer()
+		{
+			 
+		}
+		public void Dispose()
+		{
+			_buffer.Dispose();
+		}
+		
+		public void Bind( V[] v )
+		{
+			// v must hold at least one element; v[0] supplies the layout for the whole array.
+			_buffer = new VertexBuffer( v.Length, v[0].Attributes );
+
+			for( int i = 0; i < v[0].Offsets.Length; i++ )
+			{
+				_buffer.SetVertices( i, v, v[0].Offsets[i], v[0].Size );
+			}
+		}
+		public void Bind( V[] v, ushort[] indexes )
+		{
+			if( null == indexes )
+			{
+				Bind( v );
+				return;
+			}
+
+			// Recreates the GPU buffer on every Bind without disposing the previous one.
+			_buffer = new VertexBuffer( v.Length, indexes.Length, v[0].Attributes );
+
+			for( int i = 0; i < v[0].Offsets.Length; i++ )
+			{
+				_buffer.SetVertices( i, v, v[0].Offsets[i], v[0].Size );
+			}
+
+			if( null != indexes )
+			{
+				_buffer.SetIndices( indexes );
+			}
+		}
+
+		public void Draw( rDrawMode mode )
+		{
+			// Draws IndexCount elements, so a buffer built without indices draws zero primitives.
+			rGraphics.I.Graphics.DrawArrays( mode, 0, _buffer.IndexCount );
+		}
+	}
+
+}
