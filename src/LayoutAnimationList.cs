@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 using Alvanix.rLib.Motion;
 
 namespace Alvanix.rLib

@@ -1,6 +1,5 @@
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Audio;
-using Sce.PlayStation.Core.IO;
 
 namespace Alvanix.rLib
 {

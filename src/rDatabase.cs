@@ -1,6 +1,5 @@
 using System;
 using Sce.PlayStation.Core;
-using Sce.PlayStation.Core.IO;
 
 
 namespace Alvanix.rLib

@@ -245,7 +245,7 @@ namespace Alvanix.rLib
 		//! @param	writeMask	[in]デプスの書き込み有効化フラグ
 		public void SetDepthFunc( rDepthFuncMode mode, bool writeMask )
 		{
-			_graphics.SetDepthFunc( mode, writeMask );
+			_graphics.SetDepthFunc( (DepthFuncMode)mode, writeMask );
 		}
 
 		//! 色のブレンドモードとブレンド係数を設定する。
@@ -254,7 +254,7 @@ namespace Alvanix.rLib
 		//! @param	dest		[in]デストブレンド係数
 		public void SetBlendFunc( rBlendFuncMode mode, rBlendFuncFactor source, rBlendFuncFactor dest )
 		{
-			_graphics.SetBlendFunc( mode, source, dest );
+			_graphics.SetBlendFunc( (BlendFuncMode)mode, (BlendFuncFactor)source, (BlendFuncFactor)dest );
 		}
 
 		//! アルファのブレンドモードとブレンド係数を設定する。
@@ -263,7 +263,7 @@ namespace Alvanix.rLib
 		//! @param	dest		[in]デストブレンド係数
 		public void SetBlendFuncAlpha( rBlendFuncMode mode, rBlendFuncFactor source, rBlendFuncFactor dest )
 		{
-			_graphics.SetBlendFuncAlpha( mode, source, dest );
+			_graphics.SetBlendFuncAlpha( (BlendFuncMode)mode, (BlendFuncFactor)source, (BlendFuncFactor)dest );
 		}
 
 		//! シザー範囲をセットします。

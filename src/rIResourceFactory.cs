@@ -1,7 +1,6 @@
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.HighLevel.UI;
-using Sce.PlayStation.Core.IO;
 using Sce.PlayStation.Core.Environment;
 
 

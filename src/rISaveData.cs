@@ -1,7 +1,6 @@
 using System;
 using Sce.PlayStation;
 using Sce.PlayStation.Core;
-using Sce.PlayStation.Core.IO;
 
 
 namespace Alvanix.rLib

@@ -26,14 +26,4 @@ namespace Alvanix.rLib
 		public int bindNo;
 	}
 
-	/// <summary>
-	/// スクロールリストのデータコントローラー
-	/// </summary>
-	public interface IScrollListDataController
-	{
-		/// <summary>
-		/// no is the item index to fill into content.
-		/// </summary>
-		void SetListData(rListContent content, int no);
-	}
 }

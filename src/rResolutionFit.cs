@@ -23,7 +23,7 @@ namespace Alvanix.rLib
 				// 目標解像度の取得
 				float		tarS	= iG.TargetScreenSize.y / iG.TargetScreenSize.x;
 				// 比率の取得
-				rVector2	retScale = rVector2.one;
+				rVector2	retScale = rVector2.One;
 				if(realR != tarS)
 				{
 					if(realR < tarS)

@@ -5,7 +5,6 @@ using System.Text;
 using System.Security.Cryptography;
 
 using Sce.PlayStation.Core;
-using Sce.PlayStation.HighLevel.GameEngine2D;
 
 namespace Alvanix.rLib
 {

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using Sce.PlayStation.Core;
-using Sce.PlayStation.HighLevel.GameEngine2D;
 
 namespace Alvanix.rLib
 {

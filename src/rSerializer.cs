@@ -154,7 +154,7 @@ namespace Alvanix.rLib
             {
                 foreach (var a in list)
                 {
-                    dest.Write(BitConverter.GetBytes(a), 0, 1);
+                    dest.Write(BitConverter.GetBytes((short)a), 0, 1);
                 }
             }
         }
@@ -167,7 +167,7 @@ namespace Alvanix.rLib
             {
                 foreach (var a in list)
                 {
-                    dest.Write(BitConverter.GetBytes(a), 0, 1);
+                    dest.Write(BitConverter.GetBytes((short)a), 0, 1);
                 }
             }
         }

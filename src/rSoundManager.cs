@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Audio;
-using Sce.PlayStation.Core.IO;
 
 namespace Alvanix.rLib
 {

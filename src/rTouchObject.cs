@@ -3,38 +3,6 @@ using System;
 
 
 namespace Alvanix.rLib {
-	/// <summary>
-	/// タッチオブジェクトの動作を規定
-	/// </summary>
-	public interface rITouchObject {
-		bool IsEnable {
-			get;
-		}
-		
-		/// <summary> カメラ（ボタンをカメラに依存させたい場合に設定） </summary>
-		rCamera Camera {
-			get;
-			set;
-		}
-		/// <summary> コライダー </summary>
-		rCollider Collider {
-			get;
-			set;
-		}
-		
-		/// <summary> タップ </summary>
-		void OnTouchDown( rTouchControllData tcdata );
-		/// <summary> リリース </summary>
-		void OnTouchUp( rTouchControllData tcdata );
-		/// <summary> ドラッグ </summary>
-		void OnTouchSlide( rTouchControllData tcdata );
-		/// <summary> 触れた瞬間 </summary>
-		void OnCursorIn( rTouchControllData tcdata );
-		/// <summary> 離れた瞬間 </summary>
-		void OnCursorOut( rTouchControllData tcdata );
-		/// <summary> 触れている間 </summary>
-		void OnCursorOn( rTouchControllData tcdata );
-	}	//public interface rITouchObject
 	
 	/// <summary>
 	/// オブジェクトのTouch処理を汎用化

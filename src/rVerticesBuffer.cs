@@ -200,7 +200,7 @@ namespace Alvanix.rLib
 		{
 			var graphics = rGraphics.I.Graphics;
 			graphics.SetVertexBuffer( 0, _buffer );
-			graphics.DrawArrays( mode, 0, cnt );
+			graphics.DrawArrays( (DrawMode)mode, 0, cnt );
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 
 namespace Alvanix.rLib.Debug
 {

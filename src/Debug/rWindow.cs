@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 
 namespace Alvanix.rLib.Debug
 {

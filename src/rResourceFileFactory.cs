@@ -1,0 +1,49 @@
+namespace Alvanix.rLib
+{
+	/// <summary>
+	/// Makes the rResourceFile of a name listed in rResourceFileManager; its archive is got through
+	/// rResourceManager in the same group, so archives are shared and counted.
+	/// </summary>
+	public class rResourceFileFactory : rIResourceFactory<rResourceFile>
+	{
+		public static rResourceFileFactory I { get; private set; }
+
+		/// <summary>
+		/// Archives are opened under rootDir by rBindFileFactory.
+		/// </summary>
+		public static void CreateInstance( string rootDir )
+		{
+			I = new rResourceFileFactory();
+		}
+
+		/// <summary>
+		/// Null when the name is not listed or its archive cannot be opened.
+		/// </summary>
+		public rResourceFile Create( string name, string group )
+		{
+			ResDataAndBindNo info = rResourceFileManager.I.GetData( name );
+			if( info.data.Name == null )
+			{
+				return null;
+			}
+			rBindFile bind = rResourceManager.I.Get<rBindFile>( info.data.BindName, group );
+			if( bind == null )
+			{
+				return null;
+			}
+			return new rResourceFile( bind, info.data, info.bindNo );
+		}
+
+		/// <summary>
+		/// Releases the archive the resource was read from.
+		/// </summary>
+		public void Destroy( object data, string name, string group )
+		{
+			ResDataAndBindNo info = rResourceFileManager.I.GetData( name );
+			if( info.data.Name != null )
+			{
+				rResourceManager.I.Free<rBindFile>( info.data.BindName, group );
+			}
+		}
+	}
+}
