@@ -13,6 +13,12 @@ public class rBytesConverter
 	private int _length;
 	private int _start;
 
+	static rBytesConverter()
+	{
+		// Shift_JIS is a code page that .NET serves only through this provider.
+		Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+	}
+
 	public rBytesConverter(byte[] bytes, int start)
 	{
 		_bytes = bytes;

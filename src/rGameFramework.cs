@@ -105,9 +105,13 @@ namespace Alvanix.rLib
 				Sce.PlayStation.Core.Environment.SystemEvents.CheckEvents();
 
 				//更新
+				PerformanceMeter.Start(MainUpdateMeterTag);
 				Update();
+				PerformanceMeter.End(MainUpdateMeterTag);
 				//描画
+				PerformanceMeter.Start(MainRenderMeterTag);
 				Render();
+				PerformanceMeter.End(MainRenderMeterTag);
 				//スワップ
 				rGraphics.I.Graphics.SwapBuffers();
 				//実行
@@ -152,6 +156,10 @@ namespace Alvanix.rLib
 			this.SceneManager = new rSceneManager();
 			//ルートレイヤー作成
 			this.RootLayer = new rRenderLayer("Root");
+			//パフォーマンスメータ作成
+			this.PerformanceMeter = new rPerformanceMeter();
+			this.PerformanceMeter.Add(MainUpdateMeterTag);
+			this.PerformanceMeter.Add(MainRenderMeterTag);
 		}
 
 		/// <summary>
@@ -184,7 +192,6 @@ namespace Alvanix.rLib
 		{
 			rGraphics.I.Graphics.Dispose();
 			rGraphics.DestroyInstance();
-			// PerformanceMeter is never assigned here, so it can be null.
 			if (PerformanceMeter != null)
 				PerformanceMeter.Dispose();
 		}
@@ -195,6 +202,7 @@ namespace Alvanix.rLib
 		{
 			Pad.Update(DeltaTime);
 			Touch.Update(DeltaTime);
+			rTouchController.I.Update();
 		}
 		/// <summary>
 		/// 更新処理

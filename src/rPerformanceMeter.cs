@@ -131,7 +131,7 @@ namespace Alvanix.rLib
 		}
 		private List<Data>            _dataList = new List<Data>();
 		private Dictionary<string, Data> _dataDic = new Dictionary<string, Data>();
-		private Stopwatch _stopwatch = new Stopwatch();
+		private Stopwatch _stopwatch = Stopwatch.StartNew();
 		
 		
 		private rFontText _output;

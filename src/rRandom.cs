@@ -47,7 +47,6 @@ namespace Alvanix.rLib {
 			// the same point in its sequence.
 			while( this.Number < number ) {
 				this.Next();
-				this.Number++;
 			}
 		}
 		

@@ -88,7 +88,7 @@ namespace Alvanix.rLib {
 		public List<rListContent> list {
 			get;
 			private set;
-		}
+		} = new List<rListContent>();
 		public IScrollListDataController controller {
 			get;
 			set;

@@ -17,6 +17,7 @@ namespace Alvanix.rLib
         public const int USER_PRIORITY = 100;
 
         Task _task;
+        volatile bool _stop;
 
         private static rSimpleTask _sInstance;
         public static rSimpleTask I { get { return _sInstance; } }
@@ -33,7 +34,7 @@ namespace Alvanix.rLib
                     // Polls every 50 ms. The node is removed only after its action runs, so the
                     // head stays queued while it executes; an exception skips the removal and the
                     // same action runs again.
-                    while (true)
+                    while (!this._stop)
                     {
                         try
                         {
@@ -64,6 +65,8 @@ namespace Alvanix.rLib
         }
         public void Dispose()
         {
+            this._stop = true;
+            this._task.Wait();
             this._task.Dispose();
             this._task = null;
         }

@@ -25,9 +25,8 @@ namespace Alvanix.rLib {
 			get { return _dragObject[0]; }
 		}
 		public rITouchObject GetTouchObject(int no) {
-			// Slots run from 0 to TouchMax minus 1; the limit of 5 here assumes TouchMax is at
-			// least 5.
-			return no < 5 ? _dragObject[no] : null;
+			// Slots run from 0 to TouchMax minus 1.
+			return no < _dragObject.Length ? _dragObject[no] : null;
 		}
 		
 		

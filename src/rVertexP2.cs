@@ -22,7 +22,7 @@ namespace Alvanix.rLib
 		public int[] Offsets
 		{
 			get {
-				return new int[] { 0, 4 };
+				return new int[] { 0 };
 			}
 		}
 		public VertexFormat[] Attributes

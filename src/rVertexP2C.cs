@@ -20,7 +20,7 @@ namespace Alvanix.rLib
 		public rVector4 Color
 		{
 			get {
-				return new rVector4(A, R, G, B);
+				return new rVector4(R, G, B, A);
 			}
 			set {
 				A = value.A;

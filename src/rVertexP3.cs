@@ -17,13 +17,13 @@ namespace Alvanix.rLib
 		public int Size
 		{
 			get {
-				return 8;
+				return 12;
 			}
 		}
 		public int[] Offsets
 		{
 			get {
-				return new int[] { 0, 4 };
+				return new int[] { 0 };
 			}
 		}
 		public VertexFormat[] Attributes

@@ -59,7 +59,7 @@ namespace Alvanix.rLib
 		
 		private static string[] sAttributesName = { "a_Position" };
 		
-		public string[] AttributeNames
+		public virtual string[] AttributeNames
 		{
 			get {
 				return sAttributesName;
@@ -104,5 +104,12 @@ namespace Alvanix.rLib
 		}
 		
 		private static string[] sAttributesName = { "a_Position", "a_Color" };
+
+		public override string[] AttributeNames
+		{
+			get {
+				return sAttributesName;
+			}
+		}
 	}
 }
