@@ -303,7 +303,7 @@ namespace Alvanix.rLib
                         break;
 
                     case rBindType.Through:
-                        if (!file.ReadAll())
+                        if (!file.ReadAllWait())
                         {
                             error = true;
                             return false;

@@ -1,6 +1,6 @@
 // Stand-in for the PlayStation Mobile SDK runtime (Sce.PlayStation.Core.Services): account id from this
 // machine, and a store that answers unpaid: its catalogue is empty and no ticket is valid unless a test's
-// own call (AddProduct, Grant) says otherwise. Every request finishes at once.
+// own call (AddProduct, Grant) says otherwise. A request runs until the program next reads State.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,7 +63,25 @@ namespace Sce.PlayStation.Core.Services
 		private static readonly List<InAppPurchaseProduct> sCatalogue = new List<InAppPurchaseProduct>();
 		private static readonly HashSet<string> sGranted = new HashSet<string>();
 
-		public CommonDialogState State { get; private set; }
+		private CommonDialogState _state;
+		private Action _pending;
+
+		/// <summary>Reading it finishes the running request, as if the user had answered.</summary>
+		public CommonDialogState State
+		{
+			get
+			{
+				if (_pending != null)
+				{
+					Action pending = _pending;
+					_pending = null;
+					pending();
+					Result = CommonDialogResult.OK;
+					_state = CommonDialogState.Finished;
+				}
+				return _state;
+			}
+		}
 		public CommonDialogResult Result { get; private set; }
 		public InAppPurchaseCommand Command { get; private set; }
 		public bool IsProductInfoComplete { get; private set; }
@@ -97,46 +115,49 @@ namespace Sce.PlayStation.Core.Services
 
 		public void GetProductInfo(string[] labels)
 		{
-			ProductList.Reset(sCatalogue.FindAll(p => labels == null || Array.IndexOf(labels, p.Label) >= 0));
-			IsProductInfoComplete = true;
-			Finish(InAppPurchaseCommand.None);
+			Start(InAppPurchaseCommand.None, () =>
+			{
+				ProductList.Reset(sCatalogue.FindAll(p => labels == null || Array.IndexOf(labels, p.Label) >= 0));
+				IsProductInfoComplete = true;
+			});
 		}
 
 		public void GetTicketInfo()
 		{
-			IsTicketInfoComplete = true;
-			Finish(InAppPurchaseCommand.None);
+			Start(InAppPurchaseCommand.None, () => IsTicketInfoComplete = true);
 		}
 
 		public void Purchase(string label)
 		{
 			InAppPurchaseProduct p = ProductList[label];
-			if (sGranted.Remove(label))
+			Start(InAppPurchaseCommand.Purchase, () =>
 			{
+				if (!sGranted.Remove(label)) return;
 				p.IsTicketValid = true;
 				if (p.TicketType == InAppPurchaseTicketType.Consumable) p.ConsumableTicketCount++;
-			}
-			Finish(InAppPurchaseCommand.Purchase);
+			});
 		}
 
 		public void Consume(string label)
 		{
 			InAppPurchaseProduct p = ProductList[label];
-			if (sGranted.Remove(label) && 0 < p.ConsumableTicketCount)
+			Start(InAppPurchaseCommand.Consume, () =>
 			{
+				if (!sGranted.Remove(label) || p.ConsumableTicketCount <= 0) return;
 				p.ConsumableTicketCount--;
 				p.IsTicketValid = 0 < p.ConsumableTicketCount;
-			}
-			Finish(InAppPurchaseCommand.Consume);
+			});
 		}
 
 		public void Dispose() { }
 
-		private void Finish(InAppPurchaseCommand command)
+		private void Start(InAppPurchaseCommand command, Action request)
 		{
+			if (_state == CommonDialogState.Running)
+				throw new InvalidOperationException("the store dialog is busy");
 			Command = command;
-			Result = CommonDialogResult.OK;
-			State = CommonDialogState.Finished;
+			_state = CommonDialogState.Running;
+			_pending = request;
 		}
 	}
 }
