@@ -51,6 +51,7 @@ namespace Alvanix.rLib
 		public void Draw( rDrawMode mode )
 		{
 			// Draws IndexCount elements, so a buffer built without indices draws zero primitives.
+			rGraphics.I.Graphics.SetVertexBuffer( 0, _buffer );
 			rGraphics.I.Graphics.DrawArrays( (DrawMode)mode, 0, _buffer.IndexCount );
 		}
 	}
