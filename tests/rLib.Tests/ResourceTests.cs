@@ -250,6 +250,12 @@ namespace rLib.Tests
 			manager.Resume(se);
 			Assert.True(se.IsPlaying);
 
+			var ready = new rFile("snd/se.dat");
+			ready.ReadAllWait();
+			var atOnce = new rSeSound();
+			manager.LoadAndPlay(atOnce, ready, false);
+			Assert.True(atOnce.IsPlaying);
+
 			rResourceManager.I.Initialize("");
 			var loaded = new rSeSound();
 			manager.Load(loaded, rResourceManager.I.Get<rFile>("snd/se.dat", "snd"), false);
