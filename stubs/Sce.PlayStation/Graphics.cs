@@ -148,9 +148,8 @@ namespace Sce.PlayStation.Core.Graphics
 
 		public void SetVertices(int stream, Array vertices)
 		{
-			float[] src = ToFloats(vertices);
 			int n = Components(Format(stream));
-			SetVertices(stream, vertices, 0, 0, Math.Min(src.Length / n, VertexCount));
+			SetVertices(stream, vertices, 0, 0, Math.Min(FloatCount(vertices) / n, VertexCount));
 		}
 
 		public void SetVertices(int stream, Array vertices, int to, int from, int count)
@@ -197,10 +196,14 @@ namespace Sce.PlayStation.Core.Graphics
 			return (int)format;
 		}
 
+		private static int FloatCount(Array array)
+		{
+			return Marshal.SizeOf(array.GetType().GetElementType()) * array.Length / 4;
+		}
+
 		private static float[] ToFloats(Array array)
 		{
-			int bytes = Marshal.SizeOf(array.GetType().GetElementType()) * array.Length;
-			var result = new float[bytes / 4];
+			var result = new float[FloatCount(array)];
 			GCHandle handle = GCHandle.Alloc(array, GCHandleType.Pinned);
 			try { Marshal.Copy(handle.AddrOfPinnedObject(), result, 0, result.Length); }
 			finally { handle.Free(); }
