@@ -71,13 +71,13 @@ namespace Alvanix.rLib
 		[Conditional("DEBUG")]
 		public static void PrintNoLine(string format, params Object[] args)
 		{
-			Console.WriteLine(format,args);
+			Console.Write(format,args);
 		}
 		
 		[Conditional("DEBUG")]
 		public static void PrintNoLine(Object obj)
 		{
-			Console.WriteLine(obj);
+			Console.Write(obj);
 		}
 
 		/// <summary>

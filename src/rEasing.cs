@@ -208,7 +208,7 @@ namespace Alvanix.rLib
 		/// 経過時間を加算する
 		/// </summary>
 		/// <param name="time">加算する時間（秒）</param>
-		/// <returns>ゴールまでの時間（time-goalTime）。終了していない間は負の数、終了したら0を返す</returns>
+		/// <returns>ゴールまでの時間（time-goalTime）。終了していない間は負の数、終了したら余り（0以上）を返す</returns>
 		protected float _Add( float time )
 		{
 			// もし終了状態なのに呼ばれていたら0返しちゃう
@@ -271,13 +271,14 @@ namespace Alvanix.rLib
 			{
 				_time = 0.0f;
 				_nowEase = this;
-				// ループでお尻分加算
+				// ループでお尻分加算（総時間は加算済みなので引いておく）
+				_totalTime -= t;
 				return _Add( t );
 			}
 
 			IsExecuting = false;
-			// 終わったら0返して終わり
-			return 0f;
+			// 終わったら余りを返して終わり
+			return t;
 		}
 
 	}
@@ -345,9 +346,7 @@ namespace Alvanix.rLib
 
 			ease.Add(ratio);
 
-			// The linear side is ratio*(end-start) with no start offset, while ease.Current
-			// includes start.
-			return FMath.Lerp( ratio * ( end - start ), ease.Current, System.Math.Abs( acceleration ) );
+			return FMath.Lerp( start + ratio * ( end - start ), ease.Current, System.Math.Abs( acceleration ) );
 		}
 		/// <summary>
 		/// イージングを簡単に使えるように
@@ -527,9 +526,8 @@ namespace Alvanix.rLib
 	{
 		public float EaseIn( float s )
 		{
-			// Maps 0..1 to 0..1 along half a sine period; this In form equals the InOut form
-			// doubled.
-			return (float)( System.Math.Sin( s * 3.141592653589793 - 1.5707963267948966d ) + 1.0d );
+			// Maps 0..1 to 0..1 along a quarter sine period.
+			return (float)( System.Math.Sin( s * 3.141592653589793 / 2.0d - 1.5707963267948966d ) + 1.0d );
 		}
 
 		public float EaseOut( float s )

@@ -63,8 +63,8 @@ namespace Alvanix.rLib {
 		/// <param name="min"> 最小値 </param>
 		/// <param name="max"> 最大値 </param>
 		public int Next( int min, int max ) {
-			// max is inclusive, e.g. Next(1, 6) returns 1 to 6; this overload does not advance
-			// Number.
+			// max is inclusive, e.g. Next(1, 6) returns 1 to 6.
+			this.Number++;
 			return this._rand.Next(min, max+1);
 		}
 		/// <summary>

@@ -123,7 +123,7 @@ namespace Alvanix.rLib
 			if (_sceneBackupStack.Count <= 0) {
 				return -1;
 			}
-			rStackData backup = _sceneBackupStack.Pop();
+			rStackData backup = _sceneBackupStack.Peek();
 			return backup.sceneNo;
 		}
 		

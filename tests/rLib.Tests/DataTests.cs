@@ -182,6 +182,13 @@ namespace rLib.Tests
 				seen.Add(random.Next(1, 3));
 			}
 			Assert.Equal(new[] { 1, 2, 3 }, seen.OrderBy(x => x));
+
+			random.Next();
+			random.Choice(1, 2, 3);
+			random.Next(1, 6);
+			var resumed = new rRandom(random.Seed, random.Number);
+			Assert.Equal(random.Next(), resumed.Next());
+			Assert.Equal(random.Next(1, 6), resumed.Next(1, 6));
 			float f = random.NextFloat();
 			Assert.True(0 <= f && f < 1);
 		}

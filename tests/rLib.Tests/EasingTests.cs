@@ -9,7 +9,7 @@ namespace rLib.Tests
 		public static readonly object[][] Curves =
 		{
 			new object[] { EasingType.Step, 0.49f, 0f }, new object[] { EasingType.Linear, 0.5f, 0.5f },
-			new object[] { EasingType.SineIn, 0.5f, 1f }, new object[] { EasingType.SineOut, 0.5f, 0.70711f },
+			new object[] { EasingType.SineIn, 0.5f, 0.29289f }, new object[] { EasingType.SineOut, 0.5f, 0.70711f },
 			new object[] { EasingType.SineInOut, 0.25f, 0.14645f }, new object[] { EasingType.QuadraticIn, 0.5f, 0.25f },
 			new object[] { EasingType.QuadraticOut, 0.5f, 0.75f }, new object[] { EasingType.QuadraticInOut, 0.25f, 0.125f },
 			new object[] { EasingType.CubicIn, 0.5f, 0.125f }, new object[] { EasingType.CubicOut, 0.5f, 0.875f },
@@ -30,8 +30,7 @@ namespace rLib.Tests
 		{
 			Assert.InRange(rEasing.Ease(type, 10, 20, ratio), 10 + 10 * expected - 0.001f, 10 + 10 * expected + 0.001f);
 			Assert.Equal(10, rEasing.Ease(type, 10, 20, 0), 3);
-			// the sine-in curve ends at twice its range, as its own comment says
-			Assert.Equal(type == EasingType.SineIn ? 30 : 20, rEasing.Ease(type, 10, 20, 1), 3);
+			Assert.Equal(20, rEasing.Ease(type, 10, 20, 1), 3);
 		}
 
 		[Fact]
@@ -66,6 +65,20 @@ namespace rLib.Tests
 			Assert.False(first.Add(0.5f));
 			Assert.Equal(20, first.Current);
 			Assert.Equal(2, first.Time);
+
+			var a = new rEasing(EasingType.Linear);
+			a.Set(1, 0, 10);
+			var b = new rEasing(EasingType.QuadraticIn);
+			b.Set(2, 10, 30);
+			var c = new rEasing(EasingType.Linear);
+			c.Set(1, 30, 40);
+			a.AddEasing(b);
+			a.AddEasing(c);
+			a.Start();
+			a.Add(0.5f);
+			a.Add(0.75f);
+			Assert.True(a.Add(2));
+			Assert.Equal(32.5f, a.Current, 3);
 		}
 
 		[Fact]
@@ -78,6 +91,13 @@ namespace rLib.Tests
 			Assert.Equal(5, twice.Current);
 			Assert.False(twice.Add(0.5f));
 			Assert.Equal(10, twice.Current);
+
+			var thrice = new rEasing(EasingType.Linear);
+			thrice.Set(1, 0, 10, 3);
+			thrice.Start();
+			Assert.True(thrice.Add(2.5f));
+			Assert.Equal(2.5f, thrice.Time);
+			Assert.Equal(5, thrice.Current);
 
 			var forever = new rEasing(EasingType.Linear);
 			forever.Set(1, 0, 10, -1);
@@ -93,6 +113,7 @@ namespace rLib.Tests
 			Assert.Equal(2.5f, rEasing.Ease(EasingType.QuadraticIn, 0, 10, 0.5f, 1));
 			Assert.Equal(7.5f, rEasing.Ease(EasingType.QuadraticIn, 0, 10, 0.5f, -1));
 			Assert.Equal(3.75f, rEasing.Ease(EasingType.QuadraticIn, 0, 10, 0.5f, 0.5f));
+			Assert.Equal(13.75f, rEasing.Ease(EasingType.QuadraticIn, 10, 20, 0.5f, 0.5f));
 			Assert.Equal(0.625f, rEasing.EaseInOut(EasingType.QuadraticIn, EasingType.QuadraticOut, 0, 10, 0.25f));
 			Assert.Equal(9.375f, rEasing.EaseInOut(EasingType.QuadraticIn, EasingType.QuadraticOut, 0, 10, 0.75f));
 		}

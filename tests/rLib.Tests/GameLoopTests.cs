@@ -110,6 +110,8 @@ namespace rLib.Tests
 			Console.SetOut(output);
 			try
 			{
+				rDebug.PrintNoLine("lives {0} ", 3);
+				rDebug.PrintNoLine(2);
 				rDebug.Print("score {0}", 7);
 				rDebug.Warning(true, "never");
 				rDebug.Warning(false, "low {0}", 1);
@@ -119,7 +121,7 @@ namespace rLib.Tests
 			{
 				Console.SetOut(console);
 			}
-			Assert.Equal("score 7\n!!!!!Warning:low 1!!!!!\n!!!!!Warning!!!!\n", output.ToString().Replace("\r", ""));
+			Assert.Equal("lives 3 2score 7\n!!!!!Warning:low 1!!!!!\n!!!!!Warning!!!!\n", output.ToString().Replace("\r", ""));
 		}
 	}
 }

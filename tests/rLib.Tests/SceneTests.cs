@@ -48,7 +48,7 @@ namespace rLib.Tests
 		}
 
 		[Fact]
-		public void CallerDataIsKeptInsteadOfBackupAndReturnNumberPops()
+		public void CallerDataIsKeptInsteadOfBackupAndReturnNumberOnlyReads()
 		{
 			var factory = new Factory();
 			var manager = new rSceneManager();
@@ -60,6 +60,9 @@ namespace rLib.Tests
 			manager.CallScene(5, "given");
 			manager.CallScene(6);
 			Assert.Equal(5, manager.GetReturnSceneNo());
+			Assert.Equal(5, manager.GetReturnSceneNo());
+			Assert.True(manager.ReturnScene());
+			Assert.Equal("5:load state5", factory.Log[factory.Log.Count - 2]);
 			Assert.True(manager.ReturnScene());
 			Assert.Equal("4:load given", factory.Log[factory.Log.Count - 2]);
 			Assert.False(manager.PopScene());
