@@ -207,7 +207,8 @@ namespace Alvanix.rLib
 		public IEnumerator ReadYield(string name)
 		{
 			Open(name);
-			while(_wait) { yield return 0; }
+			ReadAll();
+			while(!isReady) { yield return 0; }
 		}
 
 		public void Close()

@@ -2,10 +2,13 @@ namespace Alvanix.rLib
 {
 	/// <summary>
 	/// Makes the rResourceFile of a name listed in rResourceFileManager; its archive is got through
-	/// rResourceManager in the same group, so archives are shared and counted.
+	/// rResourceManager in the factory's own group, so archives are shared and counted, and each
+	/// reference is freed once, by Destroy.
 	/// </summary>
 	public class rResourceFileFactory : rIResourceFactory<rResourceFile>
 	{
+		private const string BindGroup = "rResourceFileFactory";
+
 		public static rResourceFileFactory I { get; private set; }
 
 		/// <summary>
@@ -26,7 +29,7 @@ namespace Alvanix.rLib
 			{
 				return null;
 			}
-			rBindFile bind = rResourceManager.I.Get<rBindFile>( info.data.BindName, group );
+			rBindFile bind = rResourceManager.I.Get<rBindFile>( info.data.BindName, BindGroup );
 			if( bind == null )
 			{
 				return null;
@@ -42,7 +45,7 @@ namespace Alvanix.rLib
 			ResDataAndBindNo info = rResourceFileManager.I.GetData( name );
 			if( info.data.Name != null )
 			{
-				rResourceManager.I.Free<rBindFile>( info.data.BindName, group );
+				rResourceManager.I.Free<rBindFile>( info.data.BindName, BindGroup );
 			}
 		}
 	}

@@ -199,14 +199,14 @@ namespace Alvanix.rLib
 			int ret = 0;
 			if( _groupDic.TryGetValue( group, out gdata ) )
 			{
-				// The group is removed before the tags are freed, so their RemoveTagGroup calls
-				// and the Free calls below find no group to update.
-				_groupDic.Remove( group );
-				for( int i = 0; i < gdata._tags.Count; ++i )
+				// The tags are freed while the group is still listed, so their frees take their
+				// entries out of the group's list; the group is removed after.
+				for( int i = gdata._tags.Count - 1; i >= 0; --i )
 				{
 					ret += gdata._tags[i].Free();
 				}
 				gdata._tags.Clear();
+				_groupDic.Remove( group );
 				// The count comes from the group's own list, so a name entered several times adds
 				// several to the result.
 				ret += gdata._resources.Count;

@@ -210,9 +210,9 @@ namespace Alvanix.rLib
             if (snd.Type == SoundType.BGM)
             {
                 // 再生中のBGMと同じならスルー
-                if (force || _currentBgm != snd)
+                if (force || _currentBgm != snd || !snd.IsPlaying)
                 {
-                    // Without force, playing the BGM that is already current does nothing, so it
+                    // Without force, playing the BGM that is already playing does nothing, so it
                     // does not restart from the beginning.
                     snd.Play();
                     _currentBgm = snd;

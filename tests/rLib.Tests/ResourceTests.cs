@@ -76,9 +76,19 @@ namespace rLib.Tests
 			var grouped = new rResourceTag("g4");
 			GC.SuppressFinalize(grouped);
 			Held e = grouped.Get<Held>("e");
-			// the tag's entry and its resource's entry both count
-			Assert.Equal(2, manager.FreeGroup("g4"));
+			Assert.Equal(1, manager.FreeGroup("g4"));
 			Assert.Equal(1, e.Disposed);
+
+			Held shared = manager.Get<Held>("shared", "keep");
+			foreach (var sceneTag in new[] { new rResourceTag("scene"), new rResourceTag("scene") })
+			{
+				GC.SuppressFinalize(sceneTag);
+				sceneTag.Get<Held>("shared");
+			}
+			Assert.Equal(2, manager.FreeGroup("scene"));
+			Assert.True(manager.Find<Held>("shared"));
+			Assert.Equal(1, manager.FreeGroup("keep"));
+			Assert.Equal(1, shared.Disposed);
 		}
 
 		/// <summary>Writes a DB as rResourceData.CreateDB reads it and an archive of each bind type.</summary>
@@ -146,7 +156,15 @@ namespace rLib.Tests
 				Assert.Equal(expected[i], now.text);
 			}
 			Assert.Same(rResourceManager.I.Get<rResourceFile>(1, "arc1", "arc").Parent, rResourceManager.I.Get<rResourceFile>("arc1c1", "arc").Parent);
-			Assert.Equal(12, rResourceManager.I.FreeGroup("arc"));
+			Assert.Equal(7, rResourceManager.I.FreeGroup("arc"));
+			Assert.False(rResourceManager.I.Find<rBindFile>("arc1/cat.bin"));
+
+			rResourceManager.I.Get<rResourceFile>(names[1], "sceneA");
+			rResourceFile common = rResourceManager.I.Get<rResourceFile>(names[2], "common");
+			rResourceManager.I.FreeGroup("sceneA");
+			Assert.True(common.ReadAllWait());
+			Assert.Equal("second second", common.text);
+			rResourceManager.I.FreeGroup("common");
 			Assert.False(rResourceManager.I.Find<rBindFile>("arc1/cat.bin"));
 
 			var tag = new rResourceTag("arc-bg");
@@ -186,6 +204,15 @@ namespace rLib.Tests
 			Assert.True(missing.error && !missing.isOpen && missing.isReady);
 			Assert.False(missing.ReadAll());
 			Assert.Equal(5, new rFile("files/hello.txt").length);
+
+			var yielded = new rFile();
+			System.Collections.IEnumerator reading = yielded.ReadYield("files/hello.txt");
+			Env.WaitUntil(() => !reading.MoveNext());
+			Assert.True(yielded.isReady && !yielded.error);
+			Assert.Equal("hello", yielded.text);
+			reading = missing.ReadYield("files/none.txt");
+			Assert.False(reading.MoveNext());
+			Assert.True(missing.error);
 		}
 
 		[Fact]
@@ -236,6 +263,9 @@ namespace rLib.Tests
 			Assert.False(bgm.IsPlaying);
 			manager.Stop(other);
 			Assert.False(other.IsPlaying);
+			manager.Play(other, false);
+			Assert.True(other.IsPlaying);
+			manager.Stop(other);
 			manager.MasterVolumeBgm = 1;
 
 			manager.MasterVolumeSE = 0.25f;
