@@ -21,10 +21,6 @@ namespace Alvanix.rLib
 		{
 		}
 
-		public rBindFile( string fname ) : base( fname )
-		{
-		}
-
 		/// <summary>
 		/// The no-th stored file; the archive is read first if it is not yet.
 		/// </summary>

@@ -64,10 +64,9 @@ namespace Alvanix.rLib
                                         0,  0,  1,  0,
                                        -x, -y, -z,  1 );
 
-            // Only view and matrix are updated, so AllMatrix keeps the old position until
-            // SetViewPort or a projection setter runs.
             this._view   *= m;
             this._matrix *= m;
+            this._allMatrix = this._viewport * this._matrix;
         }
 
         ///@brief ビューポートを設定

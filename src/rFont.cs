@@ -8,9 +8,9 @@ namespace Alvanix.rLib
 	/// </summary>
 	public class rFont : IDisposable
 	{
-		public Font Font { get; private set; }
+		private Font Font { get; set; }
 		public int Size { get; private set; }
-		public rFontStyle Style { get; private set; }
+		private rFontStyle Style { get; set; }
 		private FontAlias _alias;
 
 		public rFont( FontAlias alias, int size, rFontStyle style )

@@ -52,6 +52,7 @@ namespace Alvanix.rLib
 			var texture = new Texture2D( width, height, false, PixelFormat.Rgba );
 			texture.SetPixels( 0, image.ToBuffer() );
 			image.Dispose();
+			if( Height != _font.Size ) font.Dispose();
 
 			FreeTexture();
 			SetRectVertex( rAnchor.At.UpperLeft, false );

@@ -64,9 +64,9 @@ namespace Alvanix.rLib
 
         private static void SetShader( rShader shader, ref rMatrix4 mat, rVector4 color )
         {
-            // Uniform 0 gets camera times model and uniform 1 gets the colour, which matches the
-            // binding order of SimpleColorShader; rGraphics.Matrix is not applied here.
-            mat = rGraphics.I.Camera.Matrix * mat;
+            // Uniform 0 gets camera times world times model and uniform 1 gets the colour, which
+            // matches the binding order of SimpleColorShader.
+            mat = rGraphics.I.Camera.Matrix * rGraphics.I.Matrix * mat;
             shader.SetParameter( 0, ref mat );
             shader.SetParameter( 1, ref color );
             shader.Set();

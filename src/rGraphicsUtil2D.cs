@@ -31,7 +31,7 @@ namespace Alvanix.rLib
             _circleVertices = new rVerticesBuffer<rVerticesP3>();
             vertices = new rVerticesP3();
             vertices.Create(36);
-            ushort[] index = new ushort[36];
+            ushort[] index = new ushort[37];
             for (int i=0;i<36;i++)
             {
                 // Each step is 10 degrees, so 36 points cover the full circle. For example, i = 9
@@ -40,16 +40,15 @@ namespace Alvanix.rLib
                 vertices.Pos[i].x = (float)Math.Cos(d);
                 vertices.Pos[i].y = (float)Math.Sin(d);
                 vertices.Pos[i].z = 0.0f;
-                // Indices are shifted by one. They are only used by the outline buffer below; the
-                // filled circle binds the vertices with no index.
-                index[i] = (ushort)(i + 1);
+                // The indices are only used by the outline buffer below; the filled circle binds
+                // the vertices with no index.
+                index[i] = (ushort)i;
             }
             _circleVertices.Bind(vertices);
 
             _circleLineVertices = new rVerticesBuffer<rVerticesP3>();
-            // The last index wraps back to 1 instead of 37, so the strip is 1..35 then 1 again.
-            // Index 0 is left out of the outline.
-            index[index.Length - 1] = 1;
+            // The last index wraps back to 0, so the strip is 0..35 then 0 again.
+            index[index.Length - 1] = 0;
             _circleLineVertices.Bind(vertices, index);
         }
 

@@ -23,10 +23,6 @@ namespace Alvanix.rLib
 		/// </summary>
 		public bool Invalid { get; private set; }
 
-		public rInputTouch()
-		{
-		}
-
 		public void Init( int deviceIndex, int touchMax, int screenWidth, int screenHeight )
 		{
 			_deviceIndex = deviceIndex;

@@ -266,13 +266,14 @@ namespace Alvanix.rLib
 		public void Render()
 		{
 			if (_output != null) {
-				// Depth testing is turned off so the text draws over the scene, then restored
-				// afterwards. Alpha blending is left off.
+				// Depth testing is turned off and blending on so the text draws over the scene,
+				// then both are restored afterwards.
 				bool test = rGraphics.I.DepthTest;
+				bool blend = rGraphics.I.AlphaBlend;
 				rGraphics.I.DepthTest = false;
 				rGraphics.I.AlphaBlend = true;
 				_output.Render();
-				rGraphics.I.AlphaBlend = false;
+				rGraphics.I.AlphaBlend = blend;
 				rGraphics.I.DepthTest = test;
 			}
 		}

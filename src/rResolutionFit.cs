@@ -63,7 +63,7 @@ namespace Alvanix.rLib
 			else
 			{
 				Rate = rw;
-				Rect = new rRect(0,0,targetScreenSize.x,targetScreenSize.y);
+				Rect = new rRect(0,0,realScreenSize.X,realScreenSize.Y);
 			}
 		}
 		

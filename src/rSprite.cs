@@ -314,6 +314,7 @@ namespace Alvanix.rLib {
 				float swap = tex[0].Y;
 				tex[0].Y = tex[2].Y = tex[1].Y;
 				tex[1].Y = tex[3].Y = swap;
+				this.IsUpdate = true;
 			}
 		}
 		/// <summary>
@@ -325,6 +326,7 @@ namespace Alvanix.rLib {
 				float swap = tex[0].X;
 				tex[0].X = tex[1].X = tex[2].X;
 				tex[2].X = tex[3].X = swap;
+				this.IsUpdate = true;
 			}
 		}
 		/// <summary>
@@ -337,6 +339,7 @@ namespace Alvanix.rLib {
 				for( int i=0; i<tex.Length; i++ ) {
 					tex[i].Y = 1 - tex[i].Y;
 				}
+				this.IsUpdate = true;
 			}
 		}
 		#endregion

@@ -29,10 +29,5 @@ namespace Alvanix.rLib
 		{
 			return new rVector2( v.x * s, v.y * s );
 		}
-
-		public override string ToString()
-		{
-			return string.Format( "({0},{1})", x, y );
-		}
 	}
 }

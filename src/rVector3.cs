@@ -35,10 +35,5 @@ namespace Alvanix.rLib
 		{
 			return new rVector3( v.X, v.Y, v.Z );
 		}
-
-		public override string ToString()
-		{
-			return string.Format( "({0},{1},{2})", x, y, z );
-		}
 	}
 }

@@ -38,11 +38,6 @@ namespace Alvanix.rLib
 		{
 			return new Vector4( v.x, v.y, v.z, v.w );
 		}
-
-		public override string ToString()
-		{
-			return string.Format( "({0},{1},{2},{3})", x, y, z, w );
-		}
 	}
 
 	public static class rColors

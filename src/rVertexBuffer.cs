@@ -50,9 +50,9 @@ namespace Alvanix.rLib
 
 		public void Draw( rDrawMode mode )
 		{
-			// Draws IndexCount elements, so a buffer built without indices draws zero primitives.
+			// Draws IndexCount elements, or VertexCount for a buffer built without indices.
 			rGraphics.I.Graphics.SetVertexBuffer( 0, _buffer );
-			rGraphics.I.Graphics.DrawArrays( (DrawMode)mode, 0, _buffer.IndexCount );
+			rGraphics.I.Graphics.DrawArrays( (DrawMode)mode, 0, 0 < _buffer.IndexCount ? _buffer.IndexCount : _buffer.VertexCount );
 		}
 	}
 

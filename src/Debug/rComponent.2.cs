@@ -82,6 +82,8 @@ namespace Alvanix.rLib.Debug
 
 		protected override void RenderThis()
 		{
+			base.RenderThis();
+			RenderText(_valueFont);
 		}
 
 		public override void SetParent(rWindow parent)
@@ -227,6 +229,8 @@ namespace Alvanix.rLib.Debug
 
 		protected override void RenderThis()
 		{
+			base.RenderThis();
+			RenderText(_valueFont);
 		}
 
 		public override void SetParent(rWindow parent)
@@ -346,6 +350,8 @@ namespace Alvanix.rLib.Debug
 
 		protected override void RenderThis()
 		{
+			base.RenderThis();
+			RenderText(_valueFont);
 		}
 
 		public override void SetParent(rWindow parent)
@@ -452,6 +458,8 @@ namespace Alvanix.rLib.Debug
 
 		protected override void RenderThis()
 		{
+			base.RenderThis();
+			RenderText(_valueFont);
 		}
 
 		public override void SetParent(rWindow parent)

@@ -111,6 +111,23 @@ namespace Alvanix.rLib.Debug
             return _nameFont.Bounds;
         }
 
+        protected override void RenderThis()
+        {
+            RenderText(_nameFont);
+        }
+
+        /// <summary>
+        /// Draws a text placed at GlobalPosition, taking back off the stage matrix that this
+        /// component and its parents pushed.
+        /// </summary>
+        protected void RenderText(rFontText text)
+        {
+            rMatrix4 matrix = rGraphics.I.Matrix * rMatrix4.Translation(-GlobalPosition.x, -GlobalPosition.y, -GlobalPosition.z);
+            rGraphics.I.PushMatrix(ref matrix);
+            text.Render();
+            rGraphics.I.PopMatrix();
+        }
+
         /// <summary>
         /// Closing disposes the component; it must not be reopened afterwards.
         /// </summary>

@@ -285,6 +285,11 @@ namespace Alvanix.rLib.Debug
 				}
 				rGraphics.I.AlphaBlend = prevAlphaBlend;
 			}
+			else
+			{
+				// A closed window shows its own label in its parent.
+				base.RenderThis();
+			}
 		}
 
 		/// <summary>

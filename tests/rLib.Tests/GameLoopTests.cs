@@ -65,10 +65,11 @@ namespace rLib.Tests
 			Assert.True(render >= 20 && update < render, text);
 
 			int draws = game.Gc.Draws.Count;
+			rGraphics.I.AlphaBlend = true;
 			meter.Render();
 			Assert.Equal(draws + 1, game.Gc.Draws.Count);
 			Assert.Equal(rGraphics.I.SpriteShader.shader, Env.LastDraw.Shader);
-			Assert.False(rGraphics.I.AlphaBlend);
+			Assert.True(rGraphics.I.AlphaBlend);
 		}
 
 		[Fact]

@@ -75,8 +75,8 @@ namespace rLib.Tests
 			var events = new List<string>();
 			var target = new rTouchObject();
 			target.Collider.rect = new rRect(100, 100, 50, 50);
-			target.OnTouchDownEvent += d => events.Add("down " + d.hitPos);
-			target.OnTouchSlideEvent += d => events.Add("slide " + d.touch.phase + " " + d.touch.deltaPosition + " " + d.touch.originPos);
+			target.OnTouchDownEvent += d => events.Add("down " + d.hitPos.x + "," + d.hitPos.y);
+			target.OnTouchSlideEvent += d => events.Add("slide " + d.touch.phase + " " + d.touch.deltaPosition.x + "," + d.touch.deltaPosition.y + " " + d.touch.originPos.x + "," + d.touch.originPos.y);
 			target.OnTouchUpEvent += d => events.Add("up " + (d != null ? d.target == target : false));
 			rTouchController.I.Regist(target);
 			try
@@ -89,7 +89,7 @@ namespace rLib.Tests
 				Give(game, Finger(1, TouchStatus.Up, 240, 136));
 				Give(game, Finger(2, TouchStatus.Down, 10, 10));
 				Give(game);
-				Assert.Equal(new[] { "down (120,136,0)", "slide Stationary (0,0) (120,136)", "slide Moved (120,0) (120,136)", "up False" }, events);
+				Assert.Equal(new[] { "down 120,136", "slide Stationary 0,0 120,136", "slide Moved 120,0 120,136", "up False" }, events);
 				Assert.False(rTouchController.I.isTouchObject);
 
 				events.Clear();
@@ -97,7 +97,7 @@ namespace rLib.Tests
 				Give(game, Finger(3, TouchStatus.Canceled, 150, 136));
 				Give(game, new TouchData { ID = 4, Status = TouchStatus.Down, Skip = true });
 				Give(game);
-				Assert.Equal(new[] { "down (150,136,0)" }, events);
+				Assert.Equal(new[] { "down 150,136" }, events);
 				Assert.True(game.Touch.Invalid == false && game.Touch.TouchCount == 0);
 			}
 			finally
@@ -269,7 +269,8 @@ namespace rLib.Tests
 			var number = new rIntValue("Int", 0, 10, 3);
 			var real = new rFloatValue("Float", 0, 1, 0.5f);
 			var changes = new List<string>();
-			foreach (rComponent c in new rComponent[] { label, check, combo, number, real })
+			var sub = new rWindow("Sub");
+			foreach (rComponent c in new rComponent[] { label, check, combo, number, real, sub })
 			{
 				root.Add(c);
 				c.ChangeEv += x => changes.Add(x.Name + "=" + x.Value);
@@ -280,7 +281,7 @@ namespace rLib.Tests
 			Assert.Equal(15, check.Position.y);
 			Assert.Equal(25, combo.Position.y);
 			Assert.Equal(new rVector2(40, 10), check.Size);
-			Assert.Equal(new rVector2(50, 85), root.Size);
+			Assert.Equal(new rVector2(50, 100), root.Size);
 
 			press(root, "down");
 			press(root, "right");
@@ -294,17 +295,22 @@ namespace rLib.Tests
 			Assert.Equal(new[] { "Check=True", "Combo=2", "Int=3", "Int=6", "Int=9", "Int=0", "Float=1" }, changes);
 			Assert.Same(number, root.Focus);
 
+			rGraphics.I.Camera = new rCamera();
 			root.Render();
 			var draws = game.Gc.Draws;
-			Assert.Equal(3, draws.Count);
+			// panel, outline, focus bar, then six names and four values
+			Assert.Equal(13, draws.Count);
 			Assert.Equal(DrawMode.TriangleFan, draws[0].Mode);
 			Assert.Equal(new float[] { 0, 0, 0.5f, 0.5f }, new ArraySegment<float>(draws[0].Buffer.GetVertices(1), 0, 4).ToArray());
 			Assert.Equal(5, draws[1].Count);
+			Assert.All(draws.GetRange(3, 10), d => Assert.Same(rGraphics.I.SpriteColorShader.shader, d.Shader));
+			var at = Env.UniformM(rGraphics.I.SpriteColorShader, 0);
+			Assert.Equal(new[] { 5f, sub.Position.y }, new[] { at.M41, at.M42 });
 
 			press(root, "cancel");
 			Assert.False(root.IsOpen);
 			root.Render();
-			Assert.Equal(3, draws.Count);
+			Assert.Equal(13, draws.Count);
 		}
 	}
 }

@@ -78,9 +78,10 @@ namespace rLib.Tests
 			Near(50, p.y);
 			Assert.Equal(new rRect(0, 0, 960, 544).ToString(), camera.OrthoRect.ToString());
 
-			camera.Translate(10, 0, 0);
-			camera.SetViewPort(new rRect(0, 0, 960, 544));
-			Near(90, camera.AllMatrix.TransformPoint(new rRect(100, 50, 0, 0)).x);
+			camera.Translate(100, 50, 0);
+			p = camera.AllMatrix.TransformPoint(new rRect(580, 322, 0, 0));
+			Near(480, p.x);
+			Near(272, p.y);
 
 			// y grows upward in this camera, so the viewport flips the rect; it stays a normal rect
 			camera.SetOrthographic(-480, 480, -272, 272, -1, 1);
@@ -110,7 +111,7 @@ namespace rLib.Tests
 			Near(0, q.z);
 			rVector3 z = rMatrix4.RotationXyz(new rVector3(0, 0, (float)Math.PI / 2)).TransformVector(new rVector3(1, 0, 0));
 			Near(1, z.y);
-			Assert.Equal(new rVector3(4, 5, 6).ToString(), rMatrix4.Translation(new rVector3(4, 5, 6)).AxisW.ToString());
+			Assert.Equal(new rVector3(4, 5, 6), rMatrix4.Translation(new rVector3(4, 5, 6)).AxisW);
 		}
 
 		[Fact]
@@ -119,16 +120,18 @@ namespace rLib.Tests
 			rRect centre = rAnchor.AnchorPos(new rRect(0, 0, 100, 50), rAnchor.At.UpperLeft, rAnchor.At.MiddleCenter);
 			Assert.Equal(new rRect(50, 25, 100, 50).ToString(), centre.ToString());
 			rVector2 back = rAnchor.AnchorPos(new rVector2(10, 10), 100, 50, rAnchor.At.LowerRight, rAnchor.At.UpperLeft);
-			Assert.Equal(new rVector2(-90, -40).ToString(), back.ToString());
+			Assert.Equal(new rVector2(-90, -40), back);
 			Assert.True(rAnchor.isCenter(rAnchor.At.LowerCenter) && rAnchor.isLower(rAnchor.At.LowerCenter));
 
 			var fit = new rResolutionFit();
 			fit.Initialize(new rVector2(960, 544), new rVector2(960, 1088));
 			Assert.Equal(1, fit.Rate);
 			Assert.Equal(new rRect(0, 272, 960, 544).ToString(), fit.Rect.ToString());
-			Assert.Equal(new rVector2(10, 282).ToString(), fit.ConvertTargetToReal(new rVector2(10, 10)).ToString());
+			Assert.Equal(new rVector2(10, 282), fit.ConvertTargetToReal(new rVector2(10, 10)));
 			fit.Initialize(new rVector2(960, 544), new rVector2(1920, 544));
 			Assert.Equal(new rRect(480, 0, 960, 544).ToString(), fit.Rect.ToString());
+			fit.Initialize(new rVector2(960, 544), new rVector2(1920, 1088));
+			Assert.Equal(new rRect(0, 0, 1920, 1088).ToString(), fit.Rect.ToString());
 
 			TestGame.Boot();
 			Assert.Equal(rVector2.One, rGraphics.I.GetScreenFitRate());
@@ -142,8 +145,8 @@ namespace rLib.Tests
 			var texture = new rTexture(Env.Content("sprite.png", Env.Png(256, 128)));
 			var sprite = new rSprite(true);
 			sprite.SetRectVertex(2, 1, rAnchor.At.MiddleCenter, false);
-			Assert.Equal("(-1,-0.5,0)", sprite.Verticies.Pos[0].ToString());
-			Assert.Equal("(1,0.5,0)", sprite.Verticies.Pos[3].ToString());
+			Assert.Equal(new rVector3(-1, -0.5f, 0), sprite.Verticies.Pos[0]);
+			Assert.Equal(new rVector3(1, 0.5f, 0), sprite.Verticies.Pos[3]);
 			Assert.Equal(rColors.White, sprite.VerticiesColor.Color[2]);
 
 			sprite.SetTexture(texture, 32, 64, 0, 64, true);
@@ -177,6 +180,11 @@ namespace rLib.Tests
 			sprite.Render();
 			Assert.Equal(DrawMode.Triangles, Env.LastDraw.Mode);
 			Assert.Equal(6, Env.LastDraw.Count);
+			float u = sprite.Verticies.Tex[0].X;
+			sprite.FlipH();
+			sprite.Render();
+			Assert.NotEqual(u, sprite.Verticies.Tex[0].X);
+			Assert.Equal(sprite.Verticies.Tex[0].X, Env.LastDraw.Buffer.GetVertices(1)[0]);
 		}
 
 		[Fact]
@@ -197,13 +205,13 @@ namespace rLib.Tests
 			Assert.Single(game.Gc.Draws);
 			Assert.Equal(12, Env.LastDraw.Count);
 			Assert.Equal(DrawMode.Triangles, Env.LastDraw.Mode);
-			Assert.Equal("(14,0,0)", package.Verticies.Pos[6].ToString());
+			Assert.Equal(new rVector3(14, 0, 0), package.Verticies.Pos[6]);
 			Assert.Equal(new ushort[] { 4, 6, 5, 5, 6, 7 }, new ArraySegment<ushort>(package.Indicies, 6, 6).ToArray());
 
 			a.IsVisible = false;
 			package.Render();
 			Assert.Equal(6, Env.LastDraw.Count);
-			Assert.Equal("(10,0,0)", package.Verticies.Pos[0].ToString());
+			Assert.Equal(new rVector3(10, 0, 0), package.Verticies.Pos[0]);
 			package.RemoveSpriteAll();
 			package.Render();
 			Assert.Equal(2, game.Gc.Draws.Count);
@@ -234,7 +242,9 @@ namespace rLib.Tests
 			Assert.Equal(36, Env.LastDraw.Count);
 			rGraphicsUtil2D.DrawCircle(0, 0, 0, 8, red, 1);
 			Assert.Equal(DrawMode.LineStrip, Env.LastDraw.Mode);
-			Assert.Equal(36, Env.LastDraw.Count);
+			Assert.Equal(37, Env.LastDraw.Count);
+			ushort[] outline = Env.LastDraw.Buffer.Indices;
+			Assert.Equal(new ushort[] { 0, 1, 35, 0 }, new[] { outline[0], outline[1], outline[35], outline[36] });
 
 			rGraphicsUtil.SetShader(shader, 5, 6, 7, 8, red);
 			m = Env.UniformM(shader, 0);
@@ -248,6 +258,8 @@ namespace rLib.Tests
 			rGraphics.I.PushMatrix(ref stage);
 			shader.SetParameter(0, 1, 2, 0, 3, 4);
 			Assert.Equal(101, Env.UniformM(shader, 0).M41);
+			rGraphicsUtil.SetShader(shader, 5, 6, 7, 8, red);
+			Assert.Equal(105, Env.UniformM(shader, 0).M41);
 			rGraphics.I.PopMatrix();
 		}
 
@@ -317,7 +329,7 @@ namespace rLib.Tests
 			p2.Bind(new[] { new rVertexP2 { X = 7, Y = 8 } });
 			p2.Draw(rDrawMode.Points);
 			Assert.Equal(new float[] { 7, 8 }, Env.LastDraw.Buffer.GetVertices(0));
-			Assert.Equal(0, Env.LastDraw.Count);
+			Assert.Equal(1, Env.LastDraw.Count);
 
 			var p3c = new rVertexBuffer<rVertexP3C>();
 			p3c.Bind(new[] { new rVertexP3C { X = 1, Color = new rVector4(0.5f, 0.6f, 0.7f, 0.8f) } });
