@@ -65,7 +65,7 @@ namespace Alvanix.rLib {
 	/// <summary>
 	/// Button
 	/// </summary>
-	public class rButton : rIButton, rITouchObject {
+	public class rButton : rIButton, rITouchObject, rIActor {
 		/// <summary>
 		/// Seconds after release during which the back timer stays active.
 		/// </summary>
@@ -197,7 +197,7 @@ namespace Alvanix.rLib {
 		/// <summary>
 		/// 更新
 		/// </summary>
-		void Update( float dlt ) {
+		public void Update( float dlt ) {
 			// The event flags last one frame: every Update clears them, so they must be read
 			// between the touch controller's dispatch and this call.
 			this.release = this.push = this.hold = this.drop = false;

@@ -109,13 +109,15 @@ namespace Alvanix.rLib
 		{
 			int idx = 0;
 			int trg = (int)btn;
-			// Index of the lowest set bit, e.g. 0x8 gives 3, used as the slot. btn must have a bit
-			// set, or the loop never ends.
+			// Index of the lowest set bit, e.g. 0x8 gives 3. btn must have a bit set, or the loop
+			// never ends.
 			while(0 == (trg&1))
 			{
 				trg >>= 1;
 				idx++;
 			}
+			// The slot is that button's place in Enum.GetValues order, as updateInputRepeat fills it.
+			idx = Array.IndexOf(Enum.GetValues(typeof (GamePadButtons)), (GamePadButtons)(1 << idx));
 			return _holdTimes[idx];
 		}
 

@@ -6,7 +6,8 @@ namespace Alvanix.rLib
 {
 	/// <summary>
 	/// Polls one touch panel and keeps up to TouchMax touches a frame, in screen pixels from the
-	/// top-left, following each finger by its id.
+	/// top-left, following each finger by its id. A finger keeps the slot where it began while it
+	/// is down; a slot below TouchCount whose finger has gone holds no touch.
 	/// </summary>
 	public class rInputTouch
 	{
@@ -43,12 +44,14 @@ namespace Alvanix.rLib
 		{
 			List<TouchData> data = Touch.GetData( _deviceIndex );
 			var held = new Dictionary<int, rTouch>();
+			var touches = new rTouch[TouchMax];
+			var began = new List<rTouch>();
 			Invalid = false;
 			TouchCount = 0;
 			foreach( TouchData d in data )
 			{
 				Invalid |= d.Skip;
-				if( d.Status == TouchStatus.None || TouchMax <= TouchCount ) continue;
+				if( d.Status == TouchStatus.None ) continue;
 
 				var pos = new rVector2( ( d.X + 0.5f ) * _screenWidth, ( d.Y + 0.5f ) * _screenHeight );
 				rTouch prev;
@@ -71,10 +74,25 @@ namespace Alvanix.rLib
 				}
 				if( d.Status == TouchStatus.Up ) touch.phase = rTouchPhase.Ended;
 				else if( d.Status == TouchStatus.Canceled ) touch.phase = rTouchPhase.Canceled;
-				else held[d.ID] = touch;
 
-				_touches[TouchCount++] = touch;
+				if( prev != null ) touches[Array.IndexOf( _touches, prev )] = touch;
+				else began.Add( touch );
 			}
+			// New fingers take the free slots, lowest first; one with no slot left is dropped.
+			foreach( rTouch touch in began )
+			{
+				int slot = Array.IndexOf( touches, null );
+				if( slot < 0 ) break;
+				touches[slot] = touch;
+			}
+			for( int no = 0; no < touches.Length; no++ )
+			{
+				rTouch touch = touches[no];
+				if( touch == null ) continue;
+				TouchCount = no + 1;
+				if( touch.phase != rTouchPhase.Ended && touch.phase != rTouchPhase.Canceled ) held[touch.id] = touch;
+			}
+			_touches = touches;
 			_held = held;
 		}
 	}

@@ -295,7 +295,8 @@ namespace Alvanix.rLib
 				}
 				column	= max-1;
 			}
-			return	CursorItem(Row,column);
+			// A short last line keeps the cursor on its last item.
+			return	CursorItem(Math.Min(Row, this.ItemNum - this.PageTopNo - column*RowNum - 1),column);
 		}
 		
 		public	bool	Down()
@@ -311,7 +312,7 @@ namespace Alvanix.rLib
 			{
 				column	= 0;
 			}
-			return	CursorItem(Row,column);
+			return	CursorItem(Math.Min(Row, this.ItemNum - this.PageTopNo - column*RowNum - 1),column);
 		}
 		
 		public	bool	Left()
@@ -320,10 +321,10 @@ namespace Alvanix.rLib
 			if( row < 0 )
 			{
 				int	max = this.RowNum;
-				if( (this.Page + 1 == this.PageNum)  && (this.Column+1 == this.ColumnNum) )
+				if( this.Page + 1 == this.PageNum )
 				{
 					int	left_item	= this.ItemNum - this.PageTopNo - this.RowNum*this.Column;
-					max		= left_item;
+					max		= Math.Min( max, left_item );
 				}
 				row		= max-1;
 			}
@@ -334,10 +335,10 @@ namespace Alvanix.rLib
 		{
 			int	row		= this.Row + 1;
 			int	max		= this.RowNum;
-			if( this.Page + 1 == this.PageNum  && this.Column + 1 == this.ColumnNum )
+			if( this.Page + 1 == this.PageNum )
 			{
 				int	left_item	= this.ItemNum - this.PageTopNo - this.RowNum*this.Column;
-				max		= left_item;
+				max		= Math.Min( max, left_item );
 			}
 			if( max <= row )
 			{
@@ -415,6 +416,8 @@ namespace Alvanix.rLib
 
 		protected	void	OnItemSelect(rTouchControllData data)
 		{
+			// A release away from every object brings no data, and selects nothing.
+			if( data == null )	return;
 			for( int i=0; i<_items.Length; ++i )
 			{
 				if( _items[i].Collider == data.target.Collider && _items[i].IsEnable )

@@ -64,6 +64,8 @@ namespace Alvanix.rLib {
 			int touchNum = Math.Min( this._input.TouchCount, this._input.TouchMax );
 			// タッチ数だけ回す
 			for( int no=0; no<touchNum; no++ ) {
+				// A slot whose finger has gone holds no touch; its owner was released at Ended.
+				if( _input.GetTouch(no) == null )	continue;
 				if( _input.GetTouch(no).phase.Equals( rTouchPhase.Began ) ) {
 					// The object hit at touch down owns that finger until release, even when the
 					// finger slides off it.
@@ -79,6 +81,10 @@ namespace Alvanix.rLib {
 			for( int no=touchNum; no<_dragObject.Length; no++ ) {
 				_dragObject[no] = null;
 			}
+			// The first touch moves the one cursor while it is down; otherwise no object has it.
+			rTouch first = _input.GetTouch(0);
+			bool down = first != null && !first.phase.Equals( rTouchPhase.Ended ) && !first.phase.Equals( rTouchPhase.Canceled );
+			this._cursorObject = down ? this.CursorOn( first, 0 ) : null;
 		}	//public void Update()
 		private rITouchObject CursorOn( rTouch touch, int no ) {
 			//触れているオブジェクトの取得

@@ -25,10 +25,12 @@ namespace Sce.PlayStation.Core.Input
 		private static readonly Dictionary<int, GamePadData> sGiven = new Dictionary<int, GamePadData>();
 		private static readonly Dictionary<int, GamePadButtons> sPolled = new Dictionary<int, GamePadButtons>();
 
-		/// <summary>Sets what the pad of this device reports from the next poll on.</summary>
-		public static void SetData(int deviceIndex, GamePadButtons buttons, bool skip = false)
+		/// <summary>Sets what the pad of this device reports from the next poll on, sticks included.</summary>
+		public static void SetData(int deviceIndex, GamePadButtons buttons, bool skip = false,
+		                           float analogLeftX = 0, float analogLeftY = 0, float analogRightX = 0, float analogRightY = 0)
 		{
-			sGiven[deviceIndex] = new GamePadData { Buttons = buttons, Skip = skip };
+			sGiven[deviceIndex] = new GamePadData { Buttons = buttons, Skip = skip, AnalogLeftX = analogLeftX,
+			                                        AnalogLeftY = analogLeftY, AnalogRightX = analogRightX, AnalogRightY = analogRightY };
 		}
 
 		public static GamePadData GetData(int deviceIndex)

@@ -34,9 +34,10 @@ namespace rLib.Tests
 			Assert.Equal((rPadState)0, game.Pad.Trig);
 			Assert.Equal(rPadState.Cross, game.Pad.Scan);
 			Assert.Equal(rPadState.Left, game.Pad.Free);
-			GamePad.SetData(0, GamePadButtons.Cross, true);
+			GamePad.SetData(0, GamePadButtons.Cross, true, 0.5f, 0, 0, -0.25f);
 			game.Frame();
 			Assert.True(game.Pad.Used);
+			Assert.Equal(new[] { 0.5f, -0.25f }, new[] { game.Pad.analogLeftX, game.Pad.AnalogRightY });
 			GamePad.SetData(0, 0);
 		}
 
@@ -65,6 +66,10 @@ namespace rLib.Tests
 			GamePad.SetData(0, GamePadButtons.Circle);
 			pad.Update(0.5f);
 			Assert.Equal(rPadState.Circle, pad.Repeat);
+			GamePad.SetData(0, GamePadButtons.Enter | GamePadButtons.Back);
+			pad.Update(0.5f);
+			pad.Update(0.25f);
+			Assert.Equal(new[] { 0.75f, 0.75f, 0f }, new[] { pad.GetHoldTime(rPadState.Enter), pad.GetHoldTime(rPadState.Back), pad.GetHoldTime(rPadState.Circle) });
 			GamePad.SetData(0, 0);
 		}
 
@@ -78,6 +83,9 @@ namespace rLib.Tests
 			target.OnTouchDownEvent += d => events.Add("down " + d.hitPos.x + "," + d.hitPos.y);
 			target.OnTouchSlideEvent += d => events.Add("slide " + d.touch.phase + " " + d.touch.deltaPosition.x + "," + d.touch.deltaPosition.y + " " + d.touch.originPos.x + "," + d.touch.originPos.y);
 			target.OnTouchUpEvent += d => events.Add("up " + (d != null ? d.target == target : false));
+			target.OnCursorInEvent += d => events.Add("in");
+			target.OnCursorOnEvent += d => events.Add("on");
+			target.OnCursorOutEvent += d => events.Add("out " + (d.target == target));
 			rTouchController.I.Regist(target);
 			try
 			{
@@ -89,7 +97,7 @@ namespace rLib.Tests
 				Give(game, Finger(1, TouchStatus.Up, 240, 136));
 				Give(game, Finger(2, TouchStatus.Down, 10, 10));
 				Give(game);
-				Assert.Equal(new[] { "down 120,136", "slide Stationary 0,0 120,136", "slide Moved 120,0 120,136", "up False" }, events);
+				Assert.Equal(new[] { "down 120,136", "in", "slide Stationary 0,0 120,136", "on", "slide Moved 120,0 120,136", "out True", "up False" }, events);
 				Assert.False(rTouchController.I.isTouchObject);
 
 				events.Clear();
@@ -97,8 +105,25 @@ namespace rLib.Tests
 				Give(game, Finger(3, TouchStatus.Canceled, 150, 136));
 				Give(game, new TouchData { ID = 4, Status = TouchStatus.Down, Skip = true });
 				Give(game);
-				Assert.Equal(new[] { "down 150,136" }, events);
+				Assert.Equal(new[] { "down 150,136", "in" }, events);
 				Assert.True(game.Touch.Invalid == false && game.Touch.TouchCount == 0);
+
+				// two fingers on two objects, the first lifted first: the second keeps its slot
+				var other = new rTouchObject();
+				other.Collider.rect = new rRect(300, 100, 50, 50);
+				var second = new List<string>();
+				other.OnTouchDownEvent += d => second.Add("down");
+				other.OnTouchSlideEvent += d => second.Add("slide " + d.touch.position.x);
+				other.OnTouchUpEvent += d => second.Add("up " + (d != null));
+				rTouchController.I.Regist(other);
+				Give(game, Finger(5, TouchStatus.Down, 120, 136), Finger(6, TouchStatus.Down, 320, 136));
+				Give(game, Finger(5, TouchStatus.Up, 120, 136), Finger(6, TouchStatus.Move, 330, 136));
+				Give(game, Finger(6, TouchStatus.Move, 340, 136));
+				Assert.Null(game.Touch.GetTouch(0));
+				Give(game, Finger(6, TouchStatus.Up, 340, 136));
+				Give(game);
+				rTouchController.I.Remove(other);
+				Assert.Equal(new[] { "down", "slide 330", "slide 340", "up True" }, second);
 			}
 			finally
 			{
@@ -153,7 +178,22 @@ namespace rLib.Tests
 				Give(game, Finger(2, TouchStatus.Move, 130, 68));
 				Assert.True(button.hold && !button.push);
 				Give(game, Finger(2, TouchStatus.Up, 130, 68));
-				Assert.True(button.drop && !button.release);
+				Assert.True(button.drop && button.release);
+
+				// a game updates its buttons once a frame, after reading them
+				var actors = new rActorManager();
+				actors.Regist(button, 0);
+				var seen = new List<string>();
+				game.OnUpdate = g => { seen.Add(button.push + " " + button.release + " " + button.drop); actors.Update(1 / 60f); };
+				Give(game);
+				Give(game, Finger(3, TouchStatus.Down, 120, 68));
+				Give(game, Finger(3, TouchStatus.Move, 300, 68));
+				Give(game, Finger(3, TouchStatus.Up, 300, 68));
+				Give(game, Finger(4, TouchStatus.Down, 120, 68));
+				Give(game, Finger(4, TouchStatus.Up, 120, 68));
+				Give(game);
+				Assert.Equal(new[] { "False True True", "True False False", "False False False", "False False True",
+				                     "True False False", "False True True", "False False False" }, seen);
 			}
 			finally
 			{
@@ -183,6 +223,22 @@ namespace rLib.Tests
 			list.Down();
 			list.Up();
 			Assert.Equal(new[] { 1, 2, 0, 3, 0, 3 }, cursors);
+			list.NextPage();
+			list.CursorItem(2);
+			list.Down();
+			Assert.Equal(9, list.CursorNo);
+			list.Up();
+			list.Up();
+			Assert.Equal(9, list.CursorNo);
+			list.ItemNum = 7;
+			list.CursorItem(0);
+			list.Right();
+			Assert.Equal(6, list.CursorNo);
+			list.Left();
+			Assert.Equal(6, list.CursorNo);
+			list.ItemNum = 10;
+			list.PrevPage();
+			list.CursorItem(0, 1);
 			Assert.Equal(3, list.CursorNo);
 
 			Assert.True(list.NextPage());
@@ -221,6 +277,21 @@ namespace rLib.Tests
 				Give(game, Finger(2, TouchStatus.Down, 150, 136));
 				Give(game);
 				Assert.Equal(new[] { "cursor 4", "select 4" }, log);
+
+				// a release list given a finger lifted away from every item selects nothing
+				var released = new rPageList();
+				GC.SuppressFinalize(released);
+				released.OnItemSelectHndl += (l, no) => { log.Add("release " + no); return true; };
+				released.Initialize(3, 2, new rVector2(100, 50), rPageList.SelectStyle.Release, null);
+				released.SetPage(0);
+				released.SetPosition(new rVector2(0, 300), rAnchor.At.UpperLeft);
+				released.Start();
+				Give(game, Finger(3, TouchStatus.Down, 50, 320));
+				Give(game, Finger(3, TouchStatus.Move, 700, 500));
+				Give(game, Finger(3, TouchStatus.Up, 700, 500));
+				Give(game);
+				released.Dispose();
+				Assert.Equal(2, log.Count);
 			}
 			finally
 			{
