@@ -122,7 +122,8 @@ namespace Alvanix.rLib.Debug
         /// </summary>
         protected void RenderText(rFontText text)
         {
-            rMatrix4 matrix = rGraphics.I.Matrix * rMatrix4.Translation(-GlobalPosition.x, -GlobalPosition.y, -GlobalPosition.z);
+            rVector3 at = GlobalPosition;
+            rMatrix4 matrix = rGraphics.I.Matrix * rMatrix4.Translation(-at.x, -at.y, -at.z);
             rGraphics.I.PushMatrix(ref matrix);
             text.Render();
             rGraphics.I.PopMatrix();
