@@ -270,7 +270,8 @@ public class rBytesConverter
 		while(s.CanRead)
 		{
 			n++;
-			if(s.ReadByte() == 0)
+			// ReadByte gives -1 at the end of the stream, which ends the scan like a terminator.
+			if(s.ReadByte() <= 0)
 			{
 				break;
 			}
@@ -302,7 +303,7 @@ public class rBytesConverter
 		{
 			n++;
 		
-			if (s.ReadByte() == 0)
+			if (s.ReadByte() <= 0)
 			{
 				break;
 			}

@@ -13,7 +13,7 @@ namespace Alvanix.rLib
 		public static byte[] Encrypt(byte[] src,int offset,string password)
 		{
 			// RijndaelManagedオブジェクトを作成
-			RijndaelManaged	rijndael	= new RijndaelManaged();
+			using RijndaelManaged	rijndael	= new RijndaelManaged();
 			byte[]			key;
 			byte[]			iv;
 			
@@ -23,7 +23,7 @@ namespace Alvanix.rLib
 			rijndael.IV		= iv;
 			
 			// 暗号化オブジェクトを作成
-			ICryptoTransform	encryptor	= rijndael.CreateEncryptor();
+			using ICryptoTransform	encryptor	= rijndael.CreateEncryptor();
 			byte[] enc	= encryptor.TransformFinalBlock(src, offset, src.Length - offset);
 			encryptor.Dispose();
 			return enc;
@@ -37,7 +37,7 @@ namespace Alvanix.rLib
 		public static byte[] Decrypt(byte[] src,int offset,string password)
 		{
 			// RijndaelManagedオブジェクトを作成
-			RijndaelManaged	rijndael	= new RijndaelManaged();
+			using RijndaelManaged	rijndael	= new RijndaelManaged();
 			byte[]			key;
 			byte[]			iv;
 			
@@ -47,7 +47,7 @@ namespace Alvanix.rLib
 			rijndael.IV		= iv;
 			
 			// 復号化オブジェクトを作成
-			ICryptoTransform	encryptor	= rijndael.CreateDecryptor();
+			using ICryptoTransform	encryptor	= rijndael.CreateDecryptor();
 			byte[] enc	= encryptor.TransformFinalBlock(src, offset, src.Length - offset);
 			encryptor.Dispose();
 			return enc;
@@ -57,7 +57,7 @@ namespace Alvanix.rLib
 		{
 			// saltのサイズは必ず8バイト以上にすること
 			byte[]				salt		= Encoding.UTF8.GetBytes("saltは必ず8バイト以上");
-			Rfc2898DeriveBytes	deriveBytes = new Rfc2898DeriveBytes(password, salt);
+			using Rfc2898DeriveBytes	deriveBytes = new Rfc2898DeriveBytes(password, salt);
 			deriveBytes.IterationCount		= 1000;
 			key								= deriveBytes.GetBytes(keySize / 8);
 			iv								= deriveBytes.GetBytes(blockSize / 8);

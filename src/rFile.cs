@@ -178,7 +178,8 @@ namespace Alvanix.rLib
 			}
 			catch(Exception)
 			{
-				// On failure the stream reference is cleared, error is set and 0 is returned.
+				// On failure the stream is closed and cleared, error is set and 0 is returned.
+				File.Close();
 				File = null;
 				error = true;
 				return 0;
@@ -239,6 +240,7 @@ namespace Alvanix.rLib
 			var stream = assembly.GetManifestResourceStream(file);
 			var buffer = new byte[stream.Length];
 			stream.Read(buffer, 0, buffer.Length);
+			stream.Close();
 			return buffer;
 		}
 	}

@@ -33,8 +33,8 @@ namespace Alvanix.rLib
 			// rBindFile entries are tracked in their own list and handed to the task runner with
 			// priority 0; other files get 1.
 			if(file is rBindFile)
-				return _rBindFileList.Contains(file);
-			return _rFileList.Contains(file);
+				lock (_rBindFileList) return _rBindFileList.Contains(file);
+			lock (_rFileList) return _rFileList.Contains(file);
 		}
 
 		private List<rIFile> _rFileList = new List<rIFile>();

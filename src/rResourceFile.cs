@@ -341,7 +341,7 @@ namespace Alvanix.rLib
         private byte[] Decompress(rDataBuffer source)
         {
             var sourceStream = new MemoryStream(source.Buffer, source.Start, source.Length);
-            DeflateStream stream = new DeflateStream(sourceStream, CompressionMode.Decompress);
+            using DeflateStream stream = new DeflateStream(sourceStream, CompressionMode.Decompress);
 
             MemoryStream outStream = new MemoryStream();
             var buffer = new byte[1024];

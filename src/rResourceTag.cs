@@ -38,10 +38,11 @@ namespace Alvanix.rLib
         //! @brief リソースタグに登録されているリソースを取得する。
 		public T Get< T >( string name ) where T : class, IDisposable
 		{
-			// Recorded even if the manager returns null, so Free later tries to release a name
-			// that was never obtained.
-			_list.Add( new rResourceInfo( name, typeof( T ) ) );
-			return rResourceManager.I.Get<T>( name, _group );
+			// Recorded only when the manager returns the resource, so Free releases only what was
+			// obtained.
+			T res = rResourceManager.I.Get<T>( name, _group );
+			if( res != null ) _list.Add( new rResourceInfo( name, typeof( T ) ) );
+			return res;
 		}
 
 		//! @brief ファイル中の指定したIDのリソース取得

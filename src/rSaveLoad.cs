@@ -82,8 +82,8 @@ namespace Alvanix.rLib
         }
 
         /// <summary>
-        /// Falls back to path.bak when the main file is missing or empty, returning LoadBackup.
-        /// With checkHash false, a corrupted file still returns its payload.
+        /// Falls back to path.bak when the main file is missing, empty, too short or fails its hash,
+        /// returning LoadBackup. With checkHash false, a corrupted file still returns its payload.
         /// </summary>
         public static LoadState Load(string file, out byte[] dest, bool checkHash)
         {
@@ -139,7 +139,7 @@ namespace Alvanix.rLib
                 // 保存されてるHASH以外を配列化
                 byte[] targets = new byte[bytes.Length - HASH_SIZE];
                 // Payload is everything between the two 16-byte hash halves; a file under 32 bytes
-                // throws here and ends as Fail.
+                // throws here and falls back to the backup.
                 Array.Copy(bytes, hashLength, targets, 0, targets.Length);
 
                 // Byte -> ハッシュ
@@ -158,10 +158,10 @@ namespace Alvanix.rLib
                         }
                     }
 
-                    // 不一致なら無視
+                    // 不一致ならバックアップを試みる
                     if (compareResult == false)
                     {
-                        return LoadState.Fail;
+                        return result == LoadState.Success ? LoadFromBackup(file, out dest, checkHash) : LoadState.Fail;
                     }
                 }
 
@@ -169,10 +169,22 @@ namespace Alvanix.rLib
             }
             catch (Exception)
             {
-                result = LoadState.Fail;
+                result = result == LoadState.Success ? LoadFromBackup(file, out dest, checkHash) : LoadState.Fail;
             }
 
             return result;
+        }
+
+        // 本体が壊れていた場合のバックアップからのロード
+        private static LoadState LoadFromBackup(string file, out byte[] dest, bool checkHash)
+        {
+            dest = null;
+            string backup = string.Format("{0}.bak", file);
+            if (!File.Exists(rFile.GetDocumentFilePath() + backup))
+            {
+                return LoadState.Fail;
+            }
+            return Load(backup, out dest, checkHash) == LoadState.Success ? LoadState.LoadBackup : LoadState.Fail;
         }
 
         public bool Discard(string file)

@@ -36,8 +36,6 @@ namespace Alvanix.rLib
 					}
                 }
 
-				Stream s  = File.Open(path, FileMode.Create);
-
 				XmlWriterSettings  settings = new XmlWriterSettings();
 				settings.Indent = true;
 				settings.Encoding = Encoding.UTF8;
@@ -47,6 +45,9 @@ namespace Alvanix.rLib
 				XmlWriter write = XmlWriter.Create(ms, settings);
 
 				serializer.Serialize(write, data);
+
+				// The file is opened only once the data is serialized, so a failure leaves it untouched.
+				Stream s  = File.Open(path, FileMode.Create);
 
 				s.Write (ms.ToArray (), 0,(int)ms.Length);
 				s.Close();
@@ -110,6 +111,8 @@ namespace Alvanix.rLib
 				byte[] buf = new byte[ s.Length ];
 
 				s.Read(buf, 0, (int)s.Length);
+				// Closed before parsing, so a malformed file does not keep it open.
+				s.Close();
 
 				MemoryStream ms = new MemoryStream( buf );
 
@@ -119,8 +122,6 @@ namespace Alvanix.rLib
 				readerSettings.XmlResolver = null;
 
 				result = serializer.Deserialize(XmlReader.Create(ms, readerSettings)) as Type;
-
-				s.Close();
 			}
 			catch (Exception )
 			{

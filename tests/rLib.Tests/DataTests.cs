@@ -35,10 +35,13 @@ namespace rLib.Tests
 			byte[] raw = File.ReadAllBytes("/Documents/slot.bin");
 			raw[16] ^= 0xff;
 			File.WriteAllBytes("/Documents/slot.bin", raw);
-			Assert.Equal(rSaveLoad.LoadState.Fail, rSaveLoad.Load("slot.bin", out loaded, true));
-			Assert.Null(loaded);
+			Assert.Equal(rSaveLoad.LoadState.LoadBackup, rSaveLoad.Load("slot.bin", out loaded, true));
+			Assert.Equal(first, loaded);
 			Assert.Equal(rSaveLoad.LoadState.Success, rSaveLoad.Load("slot.bin", out loaded, false));
 			Assert.Equal((byte)('s' ^ 0xff), loaded[0]);
+			File.WriteAllBytes("/Documents/slot.bin", new byte[10]);
+			Assert.Equal(rSaveLoad.LoadState.LoadBackup, rSaveLoad.Load("slot.bin", out loaded, true));
+			Assert.Equal(first, loaded);
 
 			Assert.True(new rSaveLoad().Discard("slot.bin"));
 			Assert.Equal(rSaveLoad.LoadState.LoadBackup, rSaveLoad.Load("slot.bin", out loaded, true));
@@ -62,6 +65,9 @@ namespace rLib.Tests
 
 			File.WriteAllBytes("/Documents/save.xml", new byte[0]);
 			Assert.Equal("one", xml.Load("save.xml").Name);
+			File.WriteAllText("/Documents/save.xml", "<SaveData><Score>");
+			Assert.Null(xml.Load("save.xml"));
+			Assert.True(xml.Save("save.xml", new SaveData { Score = 3, Name = "three" }));
 			Assert.True(xml.Discard("save.xml"));
 			File.Delete("/Documents/save.xml_");
 			Assert.Null(xml.Load("save.xml"));
@@ -120,6 +126,13 @@ namespace rLib.Tests
 			Assert.Equal(9, items[0].Value);
 			Assert.Null(items[1]);
 			Assert.Equal(stream.Length, stream.Position);
+
+			// A string that runs to the end of the stream without its terminator ends there.
+			var ends = System.Threading.Tasks.Task.Run(() => new[] {
+				rSerializer.DeserializeString(new MemoryStream(Encoding.UTF8.GetBytes("ab"))),
+				rBytesConverter.ToUTF8ByPos(new MemoryStream(new byte[16].Concat(Encoding.UTF8.GetBytes("cd")).ToArray())) });
+			Assert.True(ends.Wait(5000), "the read did not end");
+			Assert.Equal(new[] { "ab", "cd\0" }, ends.Result);
 		}
 
 		[Fact]
