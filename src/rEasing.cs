@@ -331,8 +331,8 @@ namespace Alvanix.rLib
 		/// </summary>
 		public static float Ease( EasingType type, float start, float end, float ratio, float acceleration )
 		{
-			// 加速度0だったらイージングすることないので割合をそのまま返す。
-			if( acceleration == 0 ) return ratio;
+			// 加速度0だったらイージングすることないので割合で線形に補間した値を返す。
+			if( acceleration == 0 ) return start + ratio * ( end - start );
 
 			var ease = new rEasing();
 
@@ -378,18 +378,21 @@ namespace Alvanix.rLib
 		public static float EaseInOut( EasingType easeInType, EasingType easeOutType, float start, float end, float ratio )
 		{
 			var ease = new rEasing();
-			ease.Set(1f, start, end );
+			float half = ( start + end ) * 0.5f;
 
-			// Both halves evaluate over the full 0..1 range, switching curve at 0.5, so the result
-			// can jump there.
+			// The first half runs its curve from start to the midpoint and the second from the
+			// midpoint to end, each over the full 0..1 range of its half, so they meet at 0.5.
 			if( ratio < 0.5f )
 			{
+				ease.Set(1f, start, half );
 				ease.SetEaseType( easeInType );
+				ease.Add( ratio * 2f );
 			}else
 			{
+				ease.Set(1f, half, end );
 				ease.SetEaseType( easeOutType );
+				ease.Add( ratio * 2f - 1f );
 			}
-			ease.Add(ratio);
 			
 			return ease.Current;
 		}

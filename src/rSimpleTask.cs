@@ -32,8 +32,7 @@ namespace Alvanix.rLib
             this._task = Task.Factory.StartNew(delegate
                 {
                     // Polls every 50 ms. The node is removed only after its action runs, so the
-                    // head stays queued while it executes; an exception skips the removal and the
-                    // same action runs again.
+                    // head stays queued while it executes; it is removed even if the action throws.
                     while (!this._stop)
                     {
                         try
@@ -48,10 +47,16 @@ namespace Alvanix.rLib
                             }
                             if (p != null)
                             {
-                                p.Value.action();
-                                lock (this._taskList)
+                                try
                                 {
-                                    this._taskList.Remove(p);
+                                    p.Value.action();
+                                }
+                                finally
+                                {
+                                    lock (this._taskList)
+                                    {
+                                        this._taskList.Remove(p);
+                                    }
                                 }
                             }
                             Thread.Sleep(50);
@@ -124,16 +129,19 @@ namespace Alvanix.rLib
         }
 
         /// <summary>
-        /// Walks the list without taking the lock, while the worker may be changing it.
+        /// Walks the list under the lock, since the worker may be changing it.
         /// </summary>
         public void Remove(Action action)
         {
-            for (var p = this._taskList.First; p != null; p = p.Next)
+            lock (this._taskList)
             {
-                if (p.Value.action == action)
+                for (var p = this._taskList.First; p != null; p = p.Next)
                 {
-                    this._taskList.Remove(p);
-                    break;
+                    if (p.Value.action == action)
+                    {
+                        this._taskList.Remove(p);
+                        break;
+                    }
                 }
             }
         }

@@ -109,13 +109,14 @@ namespace rLib.Tests
 		[Fact]
 		public void StaticEaseBlendsByAccelerationAndSwitchesCurvesAtHalf()
 		{
-			Assert.Equal(0.5f, rEasing.Ease(EasingType.QuadraticIn, 0, 10, 0.5f, 0));
+			Assert.Equal(5f, rEasing.Ease(EasingType.QuadraticIn, 0, 10, 0.5f, 0));
 			Assert.Equal(2.5f, rEasing.Ease(EasingType.QuadraticIn, 0, 10, 0.5f, 1));
 			Assert.Equal(7.5f, rEasing.Ease(EasingType.QuadraticIn, 0, 10, 0.5f, -1));
 			Assert.Equal(3.75f, rEasing.Ease(EasingType.QuadraticIn, 0, 10, 0.5f, 0.5f));
 			Assert.Equal(13.75f, rEasing.Ease(EasingType.QuadraticIn, 10, 20, 0.5f, 0.5f));
-			Assert.Equal(0.625f, rEasing.EaseInOut(EasingType.QuadraticIn, EasingType.QuadraticOut, 0, 10, 0.25f));
-			Assert.Equal(9.375f, rEasing.EaseInOut(EasingType.QuadraticIn, EasingType.QuadraticOut, 0, 10, 0.75f));
+			Assert.Equal(1.25f, rEasing.EaseInOut(EasingType.QuadraticIn, EasingType.QuadraticOut, 0, 10, 0.25f));
+			Assert.Equal(5f, rEasing.EaseInOut(EasingType.QuadraticIn, EasingType.QuadraticOut, 0, 10, 0.5f));
+			Assert.Equal(8.75f, rEasing.EaseInOut(EasingType.QuadraticIn, EasingType.QuadraticOut, 0, 10, 0.75f));
 		}
 	}
 }

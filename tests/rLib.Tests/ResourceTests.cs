@@ -232,6 +232,9 @@ namespace rLib.Tests
 			gate.Set();
 			Env.WaitUntil(() => order.Count == 4);
 			Assert.Equal(new[] { 0, 5, 6, 100 }, order);
+			rSimpleTask.I.Regist(0, () => { throw new InvalidOperationException(); });
+			rSimpleTask.I.Regist(1, () => order.Add(1));
+			Env.WaitUntil(() => order.Count == 5);
 
 			rSimpleTask.DestroyInstance();
 			Assert.Null(rSimpleTask.I);
