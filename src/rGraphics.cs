@@ -87,9 +87,9 @@ namespace Alvanix.rLib
 
 		public bool ChangeGraphicsContext( int no )
 		{
-			// Before a second context is added the list is null, so this throws instead of
-			// returning false; a negative number is also not rejected here.
-			if( _graphicList.Count <= no )
+			// Before a second context is added the list is null, and this returns false, as it
+			// does for a number out of range.
+			if( _graphicList == null || no < 0 || _graphicList.Count <= no )
 			{
 				return false;	//想定範囲外
 			}

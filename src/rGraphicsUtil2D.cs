@@ -55,6 +55,9 @@ namespace Alvanix.rLib
         public static void Dispose()
         {
             _rectVertices.Dispose();
+            _rectLineVertices.Dispose();
+            _circleVertices.Dispose();
+            _circleLineVertices.Dispose();
         }
 
         public static void FillRect(float x, float y, float z, float width, float height, rVector4 color)

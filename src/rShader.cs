@@ -32,13 +32,15 @@ namespace Alvanix.rLib
         public rShader( ShaderProgram shader )
         {
             // No bindings are made for a program passed in directly; the caller is responsible for
-            // them.
+            // them, and for disposing it.
             this.shader = shader;
+            this._possession = false;
         }
 
         /// @brief このクラスを用済みにする
         public void Dispose()
         {
+            if( _possession ) shader.Dispose();
         }
 
         //====================================================================
@@ -150,6 +152,8 @@ namespace Alvanix.rLib
 
         /// @brief シェーダのクエリ
         public ShaderProgram shader { get; private set; }
+        /// @brief シェーダの実態をこのクラスで生成したかどうか
+        private bool _possession = true;
 
         private void BindShaderParam( string[] attributeName, string[] uniformName )
         {

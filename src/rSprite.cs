@@ -105,6 +105,10 @@ namespace Alvanix.rLib {
 			//リソース破棄（頂点・インデックス）
 			this.Verticies.Dispose();
 			this.Indices = null;
+			if( this._vertexBuffer != null ) {
+				this._vertexBuffer.Dispose();
+				this._vertexBuffer = null;
+			}
 				
 			base.Dispose();
 		}	//public override void Dispose()
@@ -181,7 +185,7 @@ namespace Alvanix.rLib {
 				// Both triangles keep the same winding as the strip order, and Triangles mode is
 				// required once indices are used.
 				this.Indices = new ushort[] {
-					0,2,1, 1,2,3,
+					0,1,2, 2,1,3,
 				};
 				this.DrawMode = rDrawMode.Triangles;
 			} else {

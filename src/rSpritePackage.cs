@@ -47,6 +47,10 @@ namespace Alvanix.rLib {
 			//リソース破棄（頂点・テクスチャ）
 			this.Verticies.Dispose();
 			this.Indicies = null;
+			if( this._vertexBuffer != null ) {
+				this._vertexBuffer.Dispose();
+				this._vertexBuffer = null;
+			}
 			this.Shader = null;
 			this.Texture = null;
 			

@@ -61,21 +61,26 @@ namespace Alvanix.rLib
 
 		public void Create( string texpath, bool mipmap=false )
 		{
+			// A texture held before is released first, as Dispose would.
+			this.Dispose();
 			texture = new Texture2D( rFile.GetContentFilePath( texpath ), mipmap );
 		}
 
 		public void Create( string texpath, bool mipmap, rPixelFormat format )
 		{
+			this.Dispose();
 			this.texture = new Texture2D( rFile.GetContentFilePath( texpath ), mipmap, (PixelFormat)format );
 		}
 
 		public void Create( byte[] fileimage, bool mipmap )
 		{
+			this.Dispose();
 			texture = new Texture2D( fileimage, mipmap );
 		}
 
 		public void Create( byte[] fileimage, bool mipmap, rPixelFormat format )
 		{
+			this.Dispose();
 			texture = new Texture2D( fileimage, mipmap, (PixelFormat)format );
 		}
 

@@ -19,6 +19,7 @@ namespace Alvanix.rLib
 		public void Bind( V[] v )
 		{
 			// v must hold at least one element; v[0] supplies the layout for the whole array.
+			if( null != _buffer ) _buffer.Dispose();
 			_buffer = new VertexBuffer( v.Length, v[0].Attributes );
 
 			for( int i = 0; i < v[0].Offsets.Length; i++ )
@@ -34,7 +35,8 @@ namespace Alvanix.rLib
 				return;
 			}
 
-			// Recreates the GPU buffer on every Bind without disposing the previous one.
+			// Recreates the GPU buffer on every Bind, disposing the previous one.
+			if( null != _buffer ) _buffer.Dispose();
 			_buffer = new VertexBuffer( v.Length, indexes.Length, v[0].Attributes );
 
 			for( int i = 0; i < v[0].Offsets.Length; i++ )

@@ -185,6 +185,9 @@ namespace rLib.Tests
 			sprite.Render();
 			Assert.NotEqual(u, sprite.Verticies.Tex[0].X);
 			Assert.Equal(sprite.Verticies.Tex[0].X, Env.LastDraw.Buffer.GetVertices(1)[0]);
+			VertexBuffer drawn = Env.LastDraw.Buffer;
+			sprite.Dispose();
+			Assert.True(drawn.IsDisposed);
 		}
 
 		[Fact]
@@ -206,7 +209,7 @@ namespace rLib.Tests
 			Assert.Equal(12, Env.LastDraw.Count);
 			Assert.Equal(DrawMode.Triangles, Env.LastDraw.Mode);
 			Assert.Equal(new rVector3(14, 0, 0), package.Verticies.Pos[6]);
-			Assert.Equal(new ushort[] { 4, 6, 5, 5, 6, 7 }, new ArraySegment<ushort>(package.Indicies, 6, 6).ToArray());
+			Assert.Equal(new ushort[] { 4, 5, 6, 6, 5, 7 }, new ArraySegment<ushort>(package.Indicies, 6, 6).ToArray());
 
 			a.IsVisible = false;
 			package.Render();
@@ -324,6 +327,9 @@ namespace rLib.Tests
 			p3.Draw(rDrawMode.Lines);
 			Assert.Equal(new float[] { 1, 2, 3, 4, 5, 6 }, Env.LastDraw.Buffer.GetVertices(0));
 			Assert.Equal(3, Env.LastDraw.Count);
+			VertexBuffer bound = Env.LastDraw.Buffer;
+			p3.Bind(new[] { new rVertexP3() });
+			Assert.True(bound.IsDisposed);
 
 			var p2 = new rVertexBuffer<rVertexP2>();
 			p2.Bind(new[] { new rVertexP2 { X = 7, Y = 8 } });
