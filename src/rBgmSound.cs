@@ -63,6 +63,8 @@ namespace Alvanix.rLib
 		/// </summary>
 		public void LoadSync(string name)
 		{
+			// A BGM loaded before is released first.
+			Unload();
 			_bgm = new Bgm(name);
 			// The player comes from the manager, which disposes the player any earlier BGM was
 			// using.
@@ -74,6 +76,7 @@ namespace Alvanix.rLib
 
 		public void LoadSync(rDataBuffer data)
 		{
+			Unload();
 			_bgm = new Bgm(data.bytes);
 			_player = rSoundManager.I.GetBgmPlayer(_bgm);
 			this.Volume = rSoundManager.I.MasterVolumeBgm;
@@ -93,6 +96,7 @@ namespace Alvanix.rLib
 				_bgm = null;
 				_player = null;
 			}
+			IsReady = false;
 		}
 
 		/// <summary>
@@ -112,9 +116,8 @@ namespace Alvanix.rLib
 		/// </summary>
 		public void Stop()
 		{
-			// Unlike Play, these calls touch the player without a null check, so they require a
-			// loaded sound.
-			_player.Stop();
+			// Like Play, these do nothing while no sound is loaded.
+			if (_player != null) { _player.Stop(); }
 		}
 
         /// <summary>
@@ -122,7 +125,7 @@ namespace Alvanix.rLib
         /// </summary>
 		public void Pause()
 		{
-			_player.Pause();
+			if (_player != null) { _player.Pause(); }
 		}
 
         /// <summary>
@@ -130,7 +133,7 @@ namespace Alvanix.rLib
         /// </summary>
 		public void Resume()
 		{
-			_player.Resume();
+			if (_player != null) { _player.Resume(); }
 		}
 	}
 }

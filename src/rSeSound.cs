@@ -61,6 +61,8 @@ namespace Alvanix.rLib
         /// </summary>
         public void LoadSync(string name)
         {
+            // A sound loaded before is released first.
+            Unload();
             _sound = new Sound(name);
             _player = _sound.CreatePlayer();
 			// Needs rSoundManager.I to exist before any SE loads; the volume comes from the SE
@@ -71,6 +73,7 @@ namespace Alvanix.rLib
 
         public void LoadSync(rDataBuffer data)
         {
+            Unload();
             _sound = new Sound(data.bytes);
             _player = _sound.CreatePlayer();
 			this.Volume = rSoundManager.I.MasterVolumeSE;
@@ -82,7 +85,8 @@ namespace Alvanix.rLib
         /// </summary>
         public void Unload()
         {
-            // Both fields are cleared, so Play and Stop become no-ops until loaded again.
+            // Both fields are cleared, so Play and Stop become no-ops and IsReady is false until
+            // loaded again.
             if (_sound != null)
             {
                 _sound.Dispose();
@@ -91,6 +95,7 @@ namespace Alvanix.rLib
                 _sound = null;
                 _player = null;
             }
+            IsReady = false;
         }
 
         /// <summary>

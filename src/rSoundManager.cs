@@ -138,6 +138,10 @@ namespace Alvanix.rLib
 		/// </summary>
 		public void Dispose()
 		{
+			if (_bgmPlayer != null) {
+				_bgmPlayer.Dispose();
+				_bgmPlayer = null;
+			}
 		}
 
 		/// <summary>

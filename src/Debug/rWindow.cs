@@ -178,7 +178,8 @@ namespace Alvanix.rLib.Debug
 				{
 					x = size.x;
 				}
-				y += size.y + this.Span.y;
+				// Span goes between children, not after the last one.
+				y += size.y + (cm != _components[0] ? this.Span.y : 0);
 			}
 			return new rVector2(x + Span.x * 2, y + Span.y * 2);
 		}
@@ -210,17 +211,17 @@ namespace Alvanix.rLib.Debug
 				if (input.IsUp())
 				{
 					// IndexOf returns -1 when Focus is not in the list, so up then lands on the
-					// last child and down on the first.
+					// last child and down on the first; with no children focus stays as it is.
 					int idx = _components.IndexOf(Focus) - 1;
 					if (idx < 0) { idx = _components.Count - 1; }
-					Focus = _components[idx];
+					if (0 <= idx) { Focus = _components[idx]; }
 					input.Use();
 				}
 				else if (input.IsDown())
 				{
 					int idx = _components.IndexOf(Focus) + 1;
 					if (_components.Count <= idx) { idx = 0; }
-					Focus = _components[idx];
+					if (idx < _components.Count) { Focus = _components[idx]; }
 					input.Use();
 				}
 				else if (input.IsCancel())

@@ -352,7 +352,7 @@ namespace rLib.Tests
 			Assert.Equal(15, check.Position.y);
 			Assert.Equal(25, combo.Position.y);
 			Assert.Equal(new rVector2(40, 10), check.Size);
-			Assert.Equal(new rVector2(50, 100), root.Size);
+			Assert.Equal(new rVector2(50, 95), root.Size);
 
 			press(root, "down");
 			press(root, "right");
@@ -382,6 +382,13 @@ namespace rLib.Tests
 			Assert.False(root.IsOpen);
 			root.Render();
 			Assert.Equal(13, draws.Count);
+
+			var empty = new rWindow("Empty");
+			press(empty, "decide");
+			press(empty, "up");
+			press(empty, "down");
+			Assert.True(empty.IsOpen);
+			Assert.Null(empty.Focus);
 		}
 	}
 }
