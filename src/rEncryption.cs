@@ -25,7 +25,6 @@ namespace Alvanix.rLib
 			// 暗号化オブジェクトを作成
 			using ICryptoTransform	encryptor	= rijndael.CreateEncryptor();
 			byte[] enc	= encryptor.TransformFinalBlock(src, offset, src.Length - offset);
-			encryptor.Dispose();
 			return enc;
 		}
 		
@@ -49,7 +48,6 @@ namespace Alvanix.rLib
 			// 復号化オブジェクトを作成
 			using ICryptoTransform	encryptor	= rijndael.CreateDecryptor();
 			byte[] enc	= encryptor.TransformFinalBlock(src, offset, src.Length - offset);
-			encryptor.Dispose();
 			return enc;
 		}
 		
