@@ -183,7 +183,7 @@ namespace Alvanix.rLib {
 		void Awake() { 
 			this.push = this.hold = this.release = this.drop = false;
 			_backCnt = -1f;
-			rTouchController.I.Regist( (rITouchObject)this );
+			rTouchController.I.Regist( this );
 		}
 		void Start() {
 		}

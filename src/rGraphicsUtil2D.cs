@@ -110,7 +110,7 @@ namespace Alvanix.rLib
             // Scale is applied before the translation, so (x, y) is where the shape's local origin
             // lands. For a rect that is the corner at (0,0); for a circle it is the centre.
             var t = rMatrix4.Translation(x, y, z);
-            var s = rMatrix4.Scale((rVector3)new Vector3(scaleX, scaleY, 1.0f));
+            var s = rMatrix4.Scale(new rVector3(scaleX, scaleY, 1.0f));
             rMatrix4 matrix = t * s;
             // The camera and the current transform are applied last, so the shape follows any
             // active transform.

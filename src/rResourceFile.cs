@@ -310,7 +310,7 @@ namespace Alvanix.rLib
                         }
 
                         while (!file.isReady) Thread.Sleep(10);
-                        buffer = (rDataBuffer)file.bytes;
+                        buffer = file.bytes;
                         break;
                 }
 
@@ -318,7 +318,7 @@ namespace Alvanix.rLib
                 if (_resData.Compress)
                 {
                     // 解凍
-                    buffer = (rDataBuffer)Decompress(buffer);
+                    buffer = Decompress(buffer);
                 }
 
                 oBuffer = buffer;

@@ -99,7 +99,7 @@ namespace Alvanix.rLib
             {
                 foreach (T i in list)
                 {
-                    rISerializable e = i as rISerializable;
+                    rISerializable e = i;
                     if (e != null)
                     {
                         dest.WriteByte(1);

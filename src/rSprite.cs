@@ -279,10 +279,10 @@ namespace Alvanix.rLib {
 			rVector2[] tex = this.Verticies.Tex;
 			// Pixel values are converted to UVs, e.g. left 32 and w 64 on a 256 wide texture give
 			// U from 0.125 to 0.375.
-			tex[0].X = tex[1].X = (float)left / (float)texture.width;
-			tex[2].X = tex[3].X = (float)(left+w) / (float)texture.width;
-			tex[0].Y = tex[2].Y = (float)top / (float)texture.height;
-			tex[1].Y = tex[3].Y = (float)(top+h) / (float)texture.height;
+			tex[0].X = tex[1].X = (float)left / texture.width;
+			tex[2].X = tex[3].X = (float)(left+w) / texture.width;
+			tex[0].Y = tex[2].Y = (float)top / texture.height;
+			tex[1].Y = tex[3].Y = (float)(top+h) / texture.height;
 			if(pixelPerfect) {
 				this.Matrix.M11 = w;
 				this.Matrix.M22 = h;
