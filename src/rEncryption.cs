@@ -24,8 +24,7 @@ namespace Alvanix.rLib
 			
 			// 暗号化オブジェクトを作成
 			using ICryptoTransform	encryptor	= rijndael.CreateEncryptor();
-			byte[] enc	= encryptor.TransformFinalBlock(src, offset, src.Length - offset);
-			return enc;
+			return encryptor.TransformFinalBlock(src, offset, src.Length - offset);
 		}
 		
 		public static byte[] Decrypt(byte[] src,string password)
@@ -47,8 +46,7 @@ namespace Alvanix.rLib
 			
 			// 復号化オブジェクトを作成
 			using ICryptoTransform	encryptor	= rijndael.CreateDecryptor();
-			byte[] enc	= encryptor.TransformFinalBlock(src, offset, src.Length - offset);
-			return enc;
+			return encryptor.TransformFinalBlock(src, offset, src.Length - offset);
 		}
 		
 		private static void GenerateKey(string password, int keySize, int blockSize, out byte[] key, out byte[] iv)

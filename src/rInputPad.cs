@@ -155,8 +155,7 @@ namespace Alvanix.rLib
 		//************************************************************
 		public bool Update(float delta)
 		{
-			GamePadData p = GamePad.GetData(_trgDevIdx);
-			PadData = p;
+			PadData = GamePad.GetData(_trgDevIdx);
 
 			updateInputRepeat(delta);
 

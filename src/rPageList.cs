@@ -37,9 +37,7 @@ namespace Alvanix.rLib
 				_padding			= value;
 				if( _items!=null )
 				{
-					rRect		r;
-					rRect		rect	= Rect;
-					r			= new rRect(rect.x+ListPadding.x, Rect.y+ListPadding.Y, _itemSize.X, _itemSize.Y);
+					rRect		r		= new rRect(Rect.x+ListPadding.x, Rect.y+ListPadding.Y, _itemSize.X, _itemSize.Y);
 					for( int i=0; i<_items.Length; ++i )
 					{
 						_items[i].Collider.rect			= r;
@@ -163,8 +161,7 @@ namespace Alvanix.rLib
 			
 			Page = -1;
 			{
-				rRect		rect	= Rect;
-				rRect		r		= new rRect(rect.x+ListPadding.x, Rect.y+ListPadding.Y, itemSize.X, itemSize.Y);
+				rRect		r		= new rRect(Rect.x+ListPadding.x, Rect.y+ListPadding.Y, itemSize.X, itemSize.Y);
 				for( int i=0; i<_items.Length; ++i )
 				{
 					_items[i]				= new rTouchObject();

@@ -78,13 +78,11 @@ namespace Alvanix.rLib
 
 		public rVector2 ConvertTargetToReal(rVector2 pos)
 		{
-			rRect	r = Rect;
-			return new rVector2(r.x + pos.x * Rate,Rect.y + pos.y * Rate);
+			return new rVector2(Rect.x + pos.x * Rate,Rect.y + pos.y * Rate);
 		}
 		public rRect ConvertTargetToReal(rRect rect)
 		{
-			rRect	r = Rect;
-			return new rRect(r.x + rect.x * Rate,Rect.y + rect.y * Rate,rect.width*Rate,rect.height*Rate);
+			return new rRect(Rect.x + rect.x * Rate,Rect.y + rect.y * Rate,rect.width*Rate,rect.height*Rate);
 		}
 		
 		// 解像度にフィットさせる

@@ -143,8 +143,6 @@ namespace Alvanix.rLib
         /// </summary>
         public bool Open(string name)
         {
-            bool ret = true;
-
             if (_parent != null)
             {
                 // Same archive name keeps the current parent and reports success without
@@ -155,9 +153,7 @@ namespace Alvanix.rLib
             }
 
             _parent = new rBindFile();
-            ret = _parent.Open(name);
-
-            return ret;
+            return _parent.Open(name);
         }
 
         /// <summary>
@@ -190,8 +186,6 @@ namespace Alvanix.rLib
         /// </summary>
         public bool OpenWait(string name)
         {
-            bool ret = true;
-
             if (_parent != null)
             {
                 if (_parent.name == name) return true;
@@ -199,8 +193,7 @@ namespace Alvanix.rLib
             }
 
             _parent = new rBindFile();
-            ret = _parent.OpenWait(name);
-            return ret;
+            return _parent.OpenWait(name);
         }
         /// <summary>
         /// データ読み込み

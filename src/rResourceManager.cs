@@ -166,8 +166,7 @@ namespace Alvanix.rLib
 			// An overwrite replaces the entry without releasing the earlier resource, and the
 			// group is always stored as 0.
 			rIResource<T> res = new rResource<T>( name, data, 0, create );
-			rIResource<object> re = res;
-			_dataDic[dataName] = re;
+			_dataDic[dataName] = res;
 			
 			return res.Data;
 		}
@@ -229,8 +228,7 @@ namespace Alvanix.rLib
 				return false;
 			}
 
-			rIResourceFactory<object> f = fac as rIResourceFactory<object>;
-			_factoryDic.Add( key, f );
+			_factoryDic.Add( key, fac as rIResourceFactory<object> );
 			return true;
 		}
 

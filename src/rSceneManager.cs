@@ -123,8 +123,7 @@ namespace Alvanix.rLib
 			if (_sceneBackupStack.Count <= 0) {
 				return -1;
 			}
-			rStackData backup = _sceneBackupStack.Peek();
-			return backup.sceneNo;
+			return _sceneBackupStack.Peek().sceneNo;
 		}
 		
 		

@@ -139,37 +139,31 @@ namespace Alvanix.rLib.Debug
 
         protected bool OnInit()
         {
-            bool result = true;
-                
             if (InitEv != null)
             {
                 InitEv.Invoke(this);
             }
             
-            return result;
+            return true;
         }
 
         protected bool OnAction()
         {
-            bool result = true;
-
             if (ActionEv != null)
             {
                 ActionEv.Invoke(this);
             }
             
-            return result;
+            return true;
         }
         
         protected bool OnChange()
         {
-            bool result = true;
-
             if (ChangeEv != null)
             {
                 ChangeEv.Invoke(this);
             }
-            return result;
+            return true;
         }
 
         /// <summary>
