@@ -530,17 +530,17 @@ namespace Alvanix.rLib
 		public float EaseIn( float s )
 		{
 			// Maps 0..1 to 0..1 along a quarter sine period.
-			return (float)( System.Math.Sin( s * 3.141592653589793 / 2.0d - 1.5707963267948966d ) + 1.0d );
+			return (float)( System.Math.Sin( s * System.Math.PI / 2.0d - System.Math.PI / 2.0d ) + 1.0d );
 		}
 
 		public float EaseOut( float s )
 		{
-			return (float)( System.Math.Sin( s * 3.141592653589793 / 2.0d ) );
+			return (float)( System.Math.Sin( s * System.Math.PI / 2.0d ) );
 		}
 
 		public float EaseInOut( float s )
 		{
-			return (float)( ( System.Math.Sin( s * 3.141592653589793 - 1.5707963267948966 ) + 1.0d ) / 2.0d );
+			return (float)( ( System.Math.Sin( s * System.Math.PI - System.Math.PI / 2.0d ) + 1.0d ) / 2.0d );
 		}
 	}
 	/// <summary>
