@@ -45,8 +45,8 @@ namespace Alvanix.rLib
 			rijndael.IV		= iv;
 			
 			// 復号化オブジェクトを作成
-			using ICryptoTransform	encryptor	= rijndael.CreateDecryptor();
-			return encryptor.TransformFinalBlock(src, offset, src.Length - offset);
+			using ICryptoTransform	decryptor	= rijndael.CreateDecryptor();
+			return decryptor.TransformFinalBlock(src, offset, src.Length - offset);
 		}
 		
 		private static void GenerateKey(string password, int keySize, int blockSize, out byte[] key, out byte[] iv)

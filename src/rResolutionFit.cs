@@ -15,24 +15,24 @@ namespace Alvanix.rLib
 		public static rVector2 resolutionFittingRate
 		{
 			get {
-				rGraphics	iG		= rGraphics.I;
+				rGraphics	graphics	= rGraphics.I;
 				// 実解像度の取得
-				rVector2	realS	= iG.ScreenSize;
+				rVector2	realSize	= graphics.ScreenSize;
 				// 実解像度の比率の取得
-				float		realR	= realS.y / realS.x;
+				float		realRatio	= realSize.y / realSize.x;
 				// 目標解像度の取得
-				float		tarS	= iG.TargetScreenSize.y / iG.TargetScreenSize.x;
+				float		targetRatio	= graphics.TargetScreenSize.y / graphics.TargetScreenSize.x;
 				// 比率の取得
 				rVector2	retScale = rVector2.One;
-				if(realR != tarS)
+				if(realRatio != targetRatio)
 				{
-					if(realR < tarS)
+					if(realRatio < targetRatio)
 					{
-						retScale.x	= iG.ScreenSize.y / tarS / iG.ScreenSize.x;
+						retScale.x	= graphics.ScreenSize.y / targetRatio / graphics.ScreenSize.x;
 					}
 					else
 					{
-						retScale.y	= iG.ScreenSize.x * tarS / iG.ScreenSize.y;
+						retScale.y	= graphics.ScreenSize.x * targetRatio / graphics.ScreenSize.y;
 					}
 				}
 

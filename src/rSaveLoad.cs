@@ -47,31 +47,31 @@ namespace Alvanix.rLib
 
                 // Byte -> ハッシュ
                 var sha256 = SHA256.Create();
-                byte[] hs = sha256.ComputeHash(data);
+                byte[] hash = sha256.ComputeHash(data);
 
                 // ハッシュ + data
-                byte[] mb = new byte[data.Length + hs.Length];
+                byte[] fileBytes = new byte[data.Length + hash.Length];
 
                 // Payload starts at offset 16, after the first hash half.
-                data.CopyTo(mb, HASH_SIZE / 2);
+                data.CopyTo(fileBytes, HASH_SIZE / 2);
 
                 // 先頭にHASH 16byte
                 var hashLength = HASH_SIZE / 2;
                 for (int i = 0; i < hashLength; ++i)
                 {
-                    mb[i] = hs[i];
+                    fileBytes[i] = hash[i];
                 }
 
                 // 後方にHASH 16byte
-                for (int i = 0; i < hs.Length - hashLength; ++i)
+                for (int i = 0; i < hash.Length - hashLength; ++i)
                 {
                     // The second hash half is written in reverse, from the last byte backwards;
                     // Load reads it back in the same reversed order.
-                    mb[mb.Length - 1 - i] = hs[hashLength + i];
+                    fileBytes[fileBytes.Length - 1 - i] = hash[hashLength + i];
                 }
 
                 // HAS付きでファイルに保存
-                File.WriteAllBytes(path, mb);
+                File.WriteAllBytes(path, fileBytes);
             }
             catch (Exception)
             {
@@ -121,19 +121,19 @@ namespace Alvanix.rLib
                     }
                 }
 
-                byte[] ohs = new byte[HASH_SIZE];
+                byte[] savedHash = new byte[HASH_SIZE];
 
                 // 先頭にHASH 16byte
                 var hashLength = HASH_SIZE / 2;
                 for (int i = 0; i < hashLength; ++i)
                 {
-                    ohs[i] = bytes[i];
+                    savedHash[i] = bytes[i];
                 }
 
                 // 後方にHASH 16byte
-                for (int i = 0; i < ohs.Length - hashLength; ++i)
+                for (int i = 0; i < savedHash.Length - hashLength; ++i)
                 {
-                    ohs[hashLength + i] = bytes[bytes.Length - 1 - i];
+                    savedHash[hashLength + i] = bytes[bytes.Length - 1 - i];
                 }
 
                 // 保存されてるHASH以外を配列化
@@ -144,17 +144,17 @@ namespace Alvanix.rLib
 
                 // Byte -> ハッシュ
                 var sha256 = SHA256.Create();
-                byte[] hs = sha256.ComputeHash(targets);
+                byte[] hash = sha256.ComputeHash(targets);
 
                 if (checkHash)
                 {
                     // ハッシュのチェック
-                    bool compareResult = ohs.Length == hs.Length;
+                    bool compareResult = savedHash.Length == hash.Length;
                     if (compareResult == true)
                     {
-                        for (int i = 0; i < ohs.Length; i++)
+                        for (int i = 0; i < savedHash.Length; i++)
                         {
-                            compareResult &= ohs[i] == hs[i];
+                            compareResult &= savedHash[i] == hash[i];
                         }
                     }
 

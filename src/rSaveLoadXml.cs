@@ -42,9 +42,9 @@ namespace Alvanix.rLib
 
 				MemoryStream ms = new MemoryStream();
 				XmlSerializer serializer = new XmlSerializer(typeof(Type));
-				XmlWriter write = XmlWriter.Create(ms, settings);
+				XmlWriter writer = XmlWriter.Create(ms, settings);
 
-				serializer.Serialize(write, data);
+				serializer.Serialize(writer, data);
 
 				// The file is opened only once the data is serialized, so a failure leaves it untouched.
 				Stream s  = File.Open(path, FileMode.Create);
@@ -56,13 +56,13 @@ namespace Alvanix.rLib
 				// unlike other failures.
 				if (new FileInfo(path).Length <= 0)
 				{
-					throw new MyException();
+					throw new EmptySaveFileException();
 				}
 
 			}
-            catch (MyException me)
+            catch (EmptySaveFileException e)
 			{
-				throw me;
+				throw e;
             }
 			catch (Exception)
 			{
@@ -163,9 +163,9 @@ namespace Alvanix.rLib
 	}
 
 
-    class MyException : System.Exception
+    class EmptySaveFileException : System.Exception
     {
-        public MyException()
+        public EmptySaveFileException()
         {
         }
     }

@@ -121,21 +121,21 @@ namespace Alvanix.rLib {
 			return sendObject;
 		}
 		private rITouchObject TouchUp( rTouch touch, int no ) {
-			rITouchObject oldTupo = _dragObject[no];
+			rITouchObject oldObject = _dragObject[no];
 			//タッチ時のオブジェクトがあれば
 			if( _dragObject[no] != null ) {
 				rTouchControllData tcdata;
-				rITouchObject currentTupo = this.FindContainsObject( touch, out tcdata);
-				if(currentTupo != null) {
+				rITouchObject currentObject = this.FindContainsObject( touch, out tcdata);
+				if(currentObject != null) {
 					// tcdata is null if the finger is released away from all objects; OnTouchUp
 					// must handle that.
-					tcdata.target = currentTupo;
+					tcdata.target = currentObject;
 				}
 				//終了処理
 				_dragObject[no].OnTouchUp( tcdata );
 				_dragObject[no] = null;
 			}
-			return oldTupo;
+			return oldObject;
 		}
 		private rITouchObject TouchSlide( rTouch touch, int no ) {
 			if( _dragObject[no] != null ) {

@@ -83,11 +83,11 @@ namespace Alvanix.rLib.Debug
 			}
 			// Children are laid out from the inset downward, each placed below the height its
 			// OpenParent returns.
-			rVector3 pP = new rVector3(this.Span.x, this.Span.y, 1);
+			rVector3 childPos = new rVector3(this.Span.x, this.Span.y, 1);
 			foreach (rComponent cm in _components)
 			{
 				cm.IsVisible = true;
-				pP.y += cm.OpenParent(pP).Height;
+				childPos.y += cm.OpenParent(childPos).Height;
 			}
 		}
 
