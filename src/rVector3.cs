@@ -1,3 +1,5 @@
+using Sce.PlayStation.Core;
+
 namespace Alvanix.rLib
 {
 	/// <summary>
@@ -27,6 +29,11 @@ namespace Alvanix.rLib
 		public static rVector3 operator +( rVector3 a, rVector3 b )
 		{
 			return new rVector3( a.x + b.x, a.y + b.y, a.z + b.z );
+		}
+
+		public static explicit operator rVector3( Vector3 v )
+		{
+			return new rVector3( v.X, v.Y, v.Z );
 		}
 	}
 }

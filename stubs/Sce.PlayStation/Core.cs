@@ -1,6 +1,16 @@
 // Stand-in for the PlayStation Mobile SDK runtime (Sce.PlayStation.Core): only the members rLib calls.
 namespace Sce.PlayStation.Core
 {
+	public struct Vector3
+	{
+		public float X, Y, Z;
+
+		public Vector3(float x, float y, float z)
+		{
+			X = x; Y = y; Z = z;
+		}
+	}
+
 	public struct Vector4
 	{
 		public float X, Y, Z, W;
